@@ -1,0 +1,11 @@
+namespace TaggerLib.Readers
+{
+    /// <summary>
+    /// Has only an empty constructor and holds no state.
+    /// </summary>
+    class Transductor
+    {
+        public Transductor()
+        { }
+    }
+}

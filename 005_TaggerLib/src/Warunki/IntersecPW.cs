@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using TaggerLib.Operatory;
+
+namespace TaggerLib.Warunki
+{
+    /// <summary>
+    /// With one value on each side, true when the strings are equal or the bit sets share any bit.
+    /// With several values, true when any pair is equal.
+    /// </summary>
+    class IntersecPW : ProstyWarunek
+    {
+        List<Operator> operatory1;
+        List<Operator> operatory2;
+        public IntersecPW(List<Operator> operatory1, List<Operator> operatory2)
+        {
+            this.operatory1 = operatory1; this.operatory2 = operatory2;
+        }
+
+        public override bool Sprawdź(Sentence zdanie)
+        {
+            List<Value> values1 = new List<Value>();
+            List<Value> values2 = new List<Value>();
+            foreach (Operator op1 in operatory1)
+                values1.Add(op1.Wartość(zdanie));
+            foreach (Operator op2 in operatory2)
+                values2.Add(op2.Wartość(zdanie));
+            if (values1.Count == 1 && values2.Count == 1)
+            {
+                // Casts the right value to string without checking whether it is one.
+                if (values1[0].IsString)
+                    return ((StringValue)values1[0]).Value == ((StringValue)values2[0]).Value;
+                else // first - fexClass, second - Category
+                    if ((values1[0].First & values2[0].First) != 0 || (values1[0].Second & values2[0].Second) != 0) return true;
+                return false;
+            }
+            // With an empty list on either side, the result is false.
+            for (int i = 0; i < values1.Count; i++)
+                for (int j = 0; j < values2.Count; j++)
+                    if (values1[i] == values2[j])
+                        return true;
+            return false;
+        }
+    }
+}
