@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using LibAnnotatorTool.Forms;
 using LibManufakturzysta.Struct;
-using LibManufakturzysta.Enum;
 using Manufakturzysta;
 using Manufakturzysta.Annotations;
 

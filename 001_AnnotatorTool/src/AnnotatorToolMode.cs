@@ -1,4 +1,3 @@
-using Tagger;
 using Manufakturzysta;
 using Manufakturzysta.Annotations;
 

@@ -130,7 +130,7 @@ namespace AnnotatorTool
 			return this.Contains(a);
 		}
 
-		internal void Vanish()
+		internal override void Vanish()
 		{
 			agAnnUse.Vanish();
 		}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Tagger;
 using Manufakturzysta;
 
 namespace AnnotatorTool
@@ -151,7 +150,7 @@ namespace AnnotatorTool
         /// <summary>
         /// Wywołuje Vanish dla pierwszego i ostatniego elementu sekwencji.
         /// </summary>
-        internal void Vanish()
+        internal override void Vanish()
         {
             this.sgAnnUseFrom.Vanish();
             this.sgAnnUseTo.Vanish();

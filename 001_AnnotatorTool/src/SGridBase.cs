@@ -21,6 +21,8 @@ namespace AnnotatorTool
        {
           return null;
        }
+       internal virtual void Vanish()
+       {}
        public SGridBase(AGrid grid)
           : base(grid)
        {}

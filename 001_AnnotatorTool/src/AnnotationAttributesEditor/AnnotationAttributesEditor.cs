@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 namespace AnnotatorTool.AnnotationAttributesEditor
 {
-	public class AnnotationAttributesEditor : AnnotatorTool.PanelExt.PanelExt
+	public class AnnotationAttributesEditor : global::AnnotatorTool.PanelExt.PanelExt
 	{
 		private System.Windows.Forms.Panel panelHeader;
 		private System.Windows.Forms.Button buttonAdd;
@@ -410,7 +410,7 @@ namespace AnnotatorTool.AnnotationAttributesEditor
 					if (this.AfterAttributesValuesChanged != null)
 					{
 						Manufakturzysta.AnnotationUse au = this.AnnotationUse;
-						AfterAttributesValuesChanged(new AnnotatorTool.AnnotationChangeHistory.ChangeAttributesValues(this.Grid, au.Annotation.Name, 0, au.From, au.To, row, newAttributesValueSet, previousAttributesValueSet));
+						AfterAttributesValuesChanged(new AnnotationChangeHistory.ChangeAttributesValues(this.Grid, au.Annotation.Name, 0, au.From, au.To, row, newAttributesValueSet, previousAttributesValueSet));
 					}
 				}
 			}
@@ -430,7 +430,7 @@ namespace AnnotatorTool.AnnotationAttributesEditor
 					if (AfterAnnotationTypeChanged != null)
 					{
 						Manufakturzysta.AnnotationUse au = this.AnnotationUse;
-						this.AfterAnnotationTypeChanged(new AnnotatorTool.AnnotationChangeHistory.ChangeAnnotationType(this.Grid, prev, 0, au.From, au.To, au.Annotation.Name));
+						this.AfterAnnotationTypeChanged(new AnnotationChangeHistory.ChangeAnnotationType(this.Grid, prev, 0, au.From, au.To, au.Annotation.Name));
 					}
 
 					this.UpdateAnnotationUseAttributes();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Manufakturzysta;
 using Manufakturzysta.Annotations;
+using Attribute = Manufakturzysta.Annotations.Attribute;
 
 namespace AnnotatorTool.AnnotationChangeHistory
 {

@@ -1,5 +1,6 @@
 using Manufakturzysta;
 using Manufakturzysta.Annotations;
+using Attribute = Manufakturzysta.Annotations.Attribute;
 using LibLuna.Struct;
 using LibManufakturzysta.Tools;
 using System;

@@ -1,7 +1,5 @@
-using LibManufakturzysta.Interfaces;
 using LibManufakturzysta.Struct;
 
-using LibLuna.Gui;
 using System.Windows.Forms;
 
 using LibLuna.Struct;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ManufakturzystaBeta.Data.Amor;
 
 namespace TaggerLib.Amor
 {

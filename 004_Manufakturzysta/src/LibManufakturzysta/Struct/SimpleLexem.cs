@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Schema;
 using System.Collections;
-using LibTagger;
 
 namespace LibManufakturzysta.Struct
 {

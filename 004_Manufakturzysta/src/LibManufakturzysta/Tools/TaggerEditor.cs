@@ -4,6 +4,6 @@ namespace LibManufakturzysta.Tools
     /// Editor and file options: editor mode, kind of file opened, and the form shown by default.
     /// </summary>
     public enum EditorMode{Whole, Partial};
-    public enum FileTypes{Tagged, Annotation};
+    public enum FileTypes{Tagged, Annotation, Unknown};
     public enum DefaultFormType{AnnotationForm, MorphoSyntacticForm, None};
 }

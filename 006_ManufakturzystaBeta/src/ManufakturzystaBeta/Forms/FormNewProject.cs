@@ -8,7 +8,6 @@ using LibManufakturzysta.Tools;
 using LibManufakturzysta.Struct;
 using ManufakturzystaBeta.Data.Takipi;
 using Manufakturzysta.Threads;
-using LibManufakturzysta.Intefaces;
 
 
 namespace ManufakturzystaBeta.Forms

@@ -77,9 +77,8 @@ namespace ManufakturzystaBeta.Data.Amor
         public static ulong gcm_flexClass = 137438953471;
 
         /// <summary>
-        /// Categories are split on '.', and alternatives within a category are split on '|'. The
-        /// inner loop does nothing, so the result is always 0 whatever the input. A null tag throws
-        /// on Split.
+        /// Categories are split on '.', and alternatives within a category are split on '|'; the
+        /// bits of all the values are joined. Unknown values add nothing. A null tag throws on Split.
         /// </summary>
         public static ulong Parse(string gramaticTag)
         {
@@ -92,6 +91,7 @@ namespace ManufakturzystaBeta.Data.Amor
 
                 foreach (string b in gramaticTagBits)
                 {
+                    result |= TagToBits(b);
                 }
             }
             return result;
@@ -287,9 +287,7 @@ namespace ManufakturzystaBeta.Data.Amor
                     return gc_inf;
                 case "pastpart":
                     return gc_pastpart;
-                // This key is spelled "perspart", while ToString gives "prespart" for the same
-                // bit.
-                case "perspart":
+                case "prespart":
                     return gc_prespart;
                 case "imperf":
                     return gc_imperf;
