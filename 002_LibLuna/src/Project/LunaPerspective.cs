@@ -37,6 +37,8 @@ namespace LibLuna.Project
             annotationAttributesEditor = new AnnotationAttributesEditor();
             annotatorStatus = new AnnotatorTool.AnnotatorStatus.AnnotatorStatus();
 
+            // Mono's scroll bars fail when a scrolling child is laid out smaller than themselves.
+            MinimumSize = new Size(200, 200);
             annotatorTool.Dock = DockStyle.Fill;
             annotationAttributesEditor.Dock = DockStyle.Bottom;
             annotationAttributesEditor.SingleRow = true;

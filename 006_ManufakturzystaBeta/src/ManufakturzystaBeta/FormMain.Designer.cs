@@ -967,7 +967,7 @@ namespace ManufakturzystaBeta
                 var dirInfo = new DirectoryInfo(path);
                 LibLuna.Project.LunaPerspective per =(LibLuna.Project.LunaPerspective)currentPerspective;
                 lunaProject.Update(per.AnnotatorTool.GetAnnotationUses(), per.AnnotatorTool.Grid.GetAnnotationUsesLinks(), per.AnnotatorTool.Grid.GetSentences());
-                lunaProject.Save(dirInfo.FullName, dirInfo.Name + "_words.xml");
+                lunaProject.Save(dirInfo.FullName, dirInfo.Name);
                 System.Windows.Forms.MessageBox.Show("Projekt został zapisany w katalogu " + dirInfo.FullName, "Projekt został zapisany", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
         }

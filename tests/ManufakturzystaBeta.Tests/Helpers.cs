@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using AnnotatorTool;
+using LibLuna.Project;
+using Manufakturzysta;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ManufakturzystaBeta.Tests
+{
+    /// <summary>
+    /// Test helpers: data files in a fresh folder, a Luna document opened as FormMain opens it, and
+    /// the annotator's own handlers reached as the running program reaches them.
+    /// </summary>
+    static class Helpers
+    {
+        public static string ProgramDir
+        {
+            get { return Path.GetDirectoryName(typeof(Helpers).Assembly.Location); }
+        }
+
+        public static string DataDir(string name)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "mnf-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            foreach (string file in Directory.GetFiles(Path.Combine(ProgramDir, "Data", name)))
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+            return dir;
+        }
+
+        /// <summary>
+        /// Opens dir/dlg_words.xml the way FormMain's "Otwórz dokument Luna" does.
+        /// </summary>
+        public static LunaPerspective OpenLuna(string dir, out LunaProject project)
+        {
+            LunaPerspective lunap = new LunaPerspective();
+            lunap.LoadAnnotationSchema(Path.Combine(ProgramDir, "files", "Luna.xml"));
+            lunap.LoadFramesSchema(Path.Combine(dir, "frame_fe.txt"));
+            lunap.LoadLunaFrames();
+            project = new LunaProject(Path.Combine(dir, "dlg_words.xml"));
+            lunap.Width = 800;
+            lunap.Height = 600;
+            lunap.LoadDocument(project.Document);
+            lunap.AnnotatorTool.CreateAnnotationsContextMenu();
+            return lunap;
+        }
+
+        public static void Save(LunaPerspective per, LunaProject project)
+        {
+            project.Update(per.AnnotatorTool.GetAnnotationUses(), per.AnnotatorTool.Grid.GetAnnotationUsesLinks(), per.AnnotatorTool.Grid.GetSentences());
+            project.Save();
+            project.Close();
+        }
+
+        public static List<AnnotationUse> Uses(AnnotatorTool.AnnotatorTool tool)
+        {
+            List<AnnotationUse> uses = new List<AnnotationUse>();
+            foreach (List<List<AnnotationUse>> sentence in tool.GetAnnotationUses())
+                foreach (List<AnnotationUse> variant in sentence) uses.AddRange(variant);
+            return uses;
+        }
+
+        public static AnnotationUse Use(AnnotatorTool.AnnotatorTool tool, string name)
+        {
+            return Uses(tool).Find(u => u.Annotation.Name == name);
+        }
+
+        public static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        public static void Key(Control control, Keys key)
+        {
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new KeyEventArgs(key) });
+        }
+
+        /// <summary>
+        /// Selects tokens first..last as a drag over them does.
+        /// </summary>
+        public static void SelectTokens(AnnotatorTool.AnnotatorTool tool, int first, int last)
+        {
+            AGrid grid = tool.Grid;
+            grid.Selected = new SGridTokens(grid.agTokens[first], grid.agTokens[last], grid.agTokens[first]);
+        }
+
+        public static void SelectAnnotation(AnnotatorTool.AnnotatorTool tool, AnnotationUse use)
+        {
+            SGridAnnUse s = new SGridAnnUse(tool.Grid.GetGridAnnotationUse(use));
+            tool.Grid.Selected = new SGridAnnUseSeq(s, s);
+        }
+
+        /// <summary>
+        /// Clicks the item reached through the given texts in the annotator's token menu.
+        /// </summary>
+        public static void ClickMenu(AnnotatorTool.AnnotatorTool tool, params string[] path)
+        {
+            ToolStripItemCollection items = Field<ContextMenuStrip>(tool, "menuAnnotations").Items;
+            ToolStripMenuItem item = null;
+            foreach (string text in path)
+            {
+                item = null;
+                foreach (ToolStripItem i in items)
+                    if (i.Text == text) item = (ToolStripMenuItem)i;
+                Assert.NotNull(item);
+                items = item.DropDownItems;
+            }
+            item.PerformClick();
+        }
+
+        /// <summary>
+        /// Answers the next modal dialog: runs answer on it once it is shown.
+        /// </summary>
+        public static void OnDialog(Action<Form> answer)
+        {
+            Timer timer = new Timer();
+            timer.Interval = 100;
+            timer.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms)
+                    if (form.Modal)
+                    {
+                        timer.Stop();
+                        answer(form);
+                        return;
+                    }
+            };
+            timer.Start();
+        }
+    }
+}
