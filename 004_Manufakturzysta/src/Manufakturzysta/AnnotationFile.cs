@@ -104,8 +104,8 @@ namespace Manufakturzysta
                         AnnotationUseSentence sentenceAnnotation = null;
                         while (xmlr.Read())
                         {
-                            // A sentence is only added when the next one starts, so the last
-                            // sentence read is never added to the list.
+                            // A sentence is added when the next one starts, and the last one
+                            // after the loop.
                             if (xmlr.LocalName.ToString() == "sentence")
                             {
                                 if (sentenceAnnotation != null)
@@ -133,6 +133,8 @@ namespace Manufakturzysta
                             }
 
                         }
+                        if (sentenceAnnotation != null)
+                            annotationUseSentences.Add(sentenceAnnotation);
                     }
                 }
                 

@@ -60,7 +60,7 @@ namespace LibManufakturzysta.Tools
             }
             else
             {
-                TakipiFileName = PathTransform.RelativeToAbsolute("/Tools/Takipi/takipi.exe", Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location));
+                TakipiFileName = PathTransform.RelativeToAbsolute("Tools/Takipi/takipi.exe", Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location));
             }
         }
 
