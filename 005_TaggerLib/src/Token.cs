@@ -9,6 +9,7 @@ namespace TaggerLib
     /// Word with all its candidate readings and, kept apart, the subset of readings marked as
     /// chosen.
     /// </summary>
+    [Serializable]
     [XmlRoot("tok")]
     public class Token: IXmlSerializable, ICollection<Lexem>
     {

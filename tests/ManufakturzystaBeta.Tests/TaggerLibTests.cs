@@ -4,6 +4,9 @@ using System.Text;
 using TaggedFileWriter = LibManufakturzysta.Struct.TaggedFileWriter;
 using TaggerLib;
 using TaggerLib.Readers;
+using TaggerLib.Operatory;
+using TaggerLib.Slowniki;
+using TaggerLib.Warunki;
 using Xunit;
 
 namespace ManufakturzystaBeta.Tests
@@ -45,6 +48,83 @@ namespace ManufakturzystaBeta.Tests
             Assert.Equal(ala[0].Tag, read.DisambLexem().Tag);
             Assert.False(read[1].IsDisamb);
             Assert.Equal("kot", sentences[1][0].DisambLexem().Base);
+        }
+        static Sentence AlaMaKota()
+        {
+            List<Token> tokens = new List<Token>();
+            foreach (string[] t in new[] { new[] { "Ala", "subst:sg:nom:f" }, new[] { "ma", "fin:sg:ter:imperf" }, new[] { "kota", "subst:sg:acc:m2" } })
+            {
+                Token token = new Token(t[0]);
+                token.DodajLexem(t[0].ToLower(), t[1], true);
+                tokens.Add(token);
+            }
+            return new Sentence(tokens);
+        }
+
+        [Fact]
+        public void RulesEvaluateOperatorsAndConditionsAtTheSentencePosition()
+        {
+            Sentence s = AlaMaKota();
+            Value klasa = new Value(KlasyFleksyjne.cfm_pos, 0);
+            Assert.True(s.PoczątekZdania);
+            Operator next = new ProstyOperator(new WzglednaPozycja(s.Pozycja, 1), klasa);
+            Assert.Equal(KlasyFleksyjne.cf_fin, next.Wartość(s).First);
+
+            Warunek nextIsVerb = new IntersecPW(new List<Operator> { next }, new List<Operator> { new ConstOperator(new Value(KlasyFleksyjne.cf_fin, 0)) });
+            Assert.Equal(1UL, new TestOperator(new AndZW(new List<Warunek> { nextIsVerb })).Wartość(s).First);
+            Assert.True(s.NastępnyToken);
+            Assert.Equal(0UL, new TestOperator(nextIsVerb).Wartość(s).First);
+
+            Pozycja zmienna = new Pozycja();
+            List<Pozycja> zakres = new List<Pozycja> { new Pozycja(-5), new Pozycja(5), zmienna };
+            Operator klasaZmiennej = new ProstyOperator(zmienna, klasa);
+            Warunek rzeczownikLubCzasownik = new IntersecPW(new List<Operator> { klasaZmiennej }, new List<Operator> { new ConstOperator(new Value(KlasyFleksyjne.cf_subst | KlasyFleksyjne.cf_fin, 0)) });
+            Warunek rzeczownik = new IntersecPW(new List<Operator> { klasaZmiennej }, new List<Operator> { new ConstOperator(new Value(KlasyFleksyjne.cf_subst, 0)) });
+            Assert.True(new OnlyBZW(zakres, new List<Warunek> { rzeczownikLubCzasownik }).Sprawdź(s));
+            Assert.False(new OnlyBZW(zakres, new List<Warunek> { rzeczownik }).Sprawdź(s));
+            Assert.True(new IsBigPW(new ConstOperator(new StringValue("Ala"))).Sprawdź(s));
+
+            Wzorzec wzorzec = new Wzorzec(KlasyFleksyjne.cf_subst, 0);
+            wzorzec.DodajOperatory(new List<Operator> { next, klasaZmiennej });
+            Assert.Same(klasaZmiennej, wzorzec[1]);
+            Assert.Null(wzorzec[2]);
+        }
+
+        [Fact]
+        public void DictionariesCountReadingsAndKeepWordNumbers()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "<chunk><tok><orth>kot</orth><lex disamb=\"1\"><base>kot</base><ctag>subst:sg:nom:m2</ctag></lex></tok><tok><orth>kot</orth><lex disamb=\"1\"><base>kot</base><ctag>subst:sg:nom:m2</ctag></lex></tok></chunk>");
+            SłownikUnigramowy dict = new SłownikUnigramowy();
+            using (StreamReader sr = new StreamReader(file)) dict.Wczytaj(new TaggedTextReader(sr));
+            Assert.Equal(2.0, dict["kot"][0].Prawdopodobieństwo);
+            Assert.Null(dict["pies"]);
+            dict.Serializacja(file);
+            SłownikUnigramowy read = new SłownikUnigramowy();
+            read.Deserializacja(file);
+            Assert.Equal(2.0, read["kot"][0].Prawdopodobieństwo);
+
+            SlownikSlow.Wyczyść();
+            Assert.Equal(0U, SlownikSlow.Dodaj("kot"));
+            Assert.Equal(1U, SlownikSlow.Dodaj("pies"));
+            Assert.Equal(0U, SlownikSlow.Dodaj("kot"));
+            Assert.Equal("pies", SlownikSlow.SłowoNr(1));
+            Assert.Equal(uint.MaxValue, SlownikSlow.Index("mysz"));
+        }
+
+        [Fact]
+        public void TagsParseAndPrint()
+        {
+            Tag tag = new Tag("subst:sg:nom");
+            Assert.Equal(KlasyFleksyjne.cf_subst, tag.KlasaFleksyjna);
+            Assert.Equal(tag, new Tag(tag.ToString()));
+            Assert.True(new Tag("prep").IsPreposition());
+
+            TaggerLib.Amor.AmorTag amor = new TaggerLib.Amor.AmorTag("subst, sg.nom");
+            Assert.Equal("subst, nom.sg", amor.ToString());
+            ManufakturzystaBeta.Data.Amor.AmorTag amor2 = new ManufakturzystaBeta.Data.Amor.AmorTag("adj, sg.fem");
+            Assert.Equal("adj, sg.fem", amor2.ToString());
+            Assert.Equal(amor2, new ManufakturzystaBeta.Data.Amor.AmorTag(amor2.ToString()));
         }
     }
 }
