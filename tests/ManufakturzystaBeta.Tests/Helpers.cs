@@ -42,8 +42,11 @@ namespace ManufakturzystaBeta.Tests
             lunap.LoadFramesSchema(Path.Combine(dir, "frame_fe.txt"));
             lunap.LoadLunaFrames();
             project = new LunaProject(Path.Combine(dir, "dlg_words.xml"));
-            lunap.Width = 800;
-            lunap.Height = 600;
+            Form form = new Form();
+            form.ClientSize = new System.Drawing.Size(800, 600);
+            lunap.Dock = DockStyle.Fill;
+            form.Controls.Add(lunap);
+            form.Show();
             lunap.LoadDocument(project.Document);
             lunap.AnnotatorTool.CreateAnnotationsContextMenu();
             return lunap;
@@ -130,6 +133,50 @@ namespace ManufakturzystaBeta.Tests
                     }
             };
             timer.Start();
+        }
+        /// <summary>
+        /// Sends a mouse event to the annotator's grid panel at a point of the grid.
+        /// </summary>
+        public static void Mouse(AnnotatorTool.AnnotatorTool tool, string what, MouseButtons button, System.Drawing.PointF p)
+        {
+            Panel panel = Field<Panel>(tool, "panelGrid");
+            MouseEventArgs e = new MouseEventArgs(button, 1, (int)p.X, (int)p.Y, 0);
+            typeof(Control).GetMethod("On" + what, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { e });
+        }
+
+        public static System.Drawing.PointF TokenPoint(AnnotatorTool.AnnotatorTool tool, int i)
+        {
+            AGridToken t = tool.Grid.agTokens[i];
+            return new System.Drawing.PointF(t.x + t.width / 2, t.y + 3);
+        }
+
+        /// <summary>
+        /// A point of the grid where the given annotation use is hit.
+        /// </summary>
+        public static System.Drawing.PointF UsePoint(AnnotatorTool.AnnotatorTool tool, AnnotationUse use)
+        {
+            for (int y = 0; y < 400; y++)
+                for (int x = 0; x < 800; x += 2)
+                {
+                    SGridAnnUse hit = tool.Grid.Hit(x, y) as SGridAnnUse;
+                    if (hit != null && hit.agAnnUse.annuse == use) return new System.Drawing.PointF(x, y);
+                }
+            throw new InvalidOperationException("annotation not on the grid");
+        }
+
+        public static ToolStripMenuItem Item(ToolStripItemCollection items, string text)
+        {
+            foreach (ToolStripItem i in items)
+                if (i.Text == text) return (ToolStripMenuItem)i;
+            return null;
+        }
+        public static IEnumerable<T> All<T>(Control control) where T : Control
+        {
+            foreach (Control child in control.Controls)
+            {
+                if (child is T) yield return (T)child;
+                foreach (T t in All<T>(child)) yield return t;
+            }
         }
     }
 }
