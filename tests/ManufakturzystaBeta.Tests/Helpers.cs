@@ -118,14 +118,14 @@ namespace ManufakturzystaBeta.Tests
         /// <summary>
         /// Answers the next modal dialog: runs answer on it once it is shown.
         /// </summary>
-        public static void OnDialog(Action<Form> answer)
+        public static Timer OnDialog(Action<Form> answer, bool threadForm = false)
         {
             Timer timer = new Timer();
             timer.Interval = 100;
             timer.Tick += delegate
             {
                 foreach (Form form in Application.OpenForms)
-                    if (form.Modal)
+                    if (form.Modal && threadForm == form is Manufakturzysta.Threads.ThreadForm)
                     {
                         timer.Stop();
                         answer(form);
@@ -133,6 +133,7 @@ namespace ManufakturzystaBeta.Tests
                     }
             };
             timer.Start();
+            return timer;
         }
         /// <summary>
         /// Sends a mouse event to the annotator's grid panel at a point of the grid.
@@ -177,6 +178,16 @@ namespace ManufakturzystaBeta.Tests
                 if (child is T) yield return (T)child;
                 foreach (T t in All<T>(child)) yield return t;
             }
+        }
+        /// <summary>
+        /// The text a message box shows (Mono draws it; it is not in a control).
+        /// </summary>
+        public static string MessageText(Form box)
+        {
+            foreach (FieldInfo field in box.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+                if (field.FieldType == typeof(string) && field.GetValue(box) != null && (string)field.GetValue(box) != box.Text)
+                    return (string)field.GetValue(box);
+            return null;
         }
     }
 }

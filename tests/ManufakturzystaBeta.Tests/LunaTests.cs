@@ -140,5 +140,30 @@ namespace ManufakturzystaBeta.Tests
             Assert.Equal(original, File.ReadAllText(Path.Combine(dir, "dlg_chunks.xml")));
             project.Close();
         }
+        [Fact]
+        public void NewFrameAndFrameElementGoToTheFramesSchemaAndTheMenu()
+        {
+            string dir = Helpers.DataDir("luna");
+            LunaProject project;
+            LunaPerspective per = Helpers.OpenLuna(dir, out project);
+            AnnotatorTool.AnnotatorTool tool = per.AnnotatorTool;
+
+            Helpers.OnDialog(f => { f.Controls.OfType<TextBox>().Single().Text = "Rezerwacja"; f.DialogResult = DialogResult.OK; });
+            Helpers.ClickMenu(tool, "[Ramy]", "Dodaj nową ramę ...");
+            Helpers.SelectTokens(tool, 2, 3);
+            Helpers.ClickMenu(tool, "[Ramy]", "Rezerwacja");
+
+            AnnotationUse frame = Helpers.Use(tool, "Rezerwacja");
+            ContextMenuStrip menuVariant = Helpers.Field<ContextMenuStrip>(tool, "menuVariant");
+            Helpers.Mouse(tool, "MouseClick", MouseButtons.Right, Helpers.UsePoint(tool, frame));
+            Helpers.OnDialog(f => { f.Controls.OfType<TextBox>().Single().Text = "kiedy"; f.DialogResult = DialogResult.OK; });
+            Helpers.Item(Helpers.Item(menuVariant.Items, "Dodaj element").DropDownItems, "Dodaj nowy element...").PerformClick();
+
+            string schema = File.ReadAllText(Path.Combine(dir, "frame_fe.txt"));
+            Assert.Contains("Frame = Rezerwacja\nFrameElements = kiedy", schema.Replace("\r", ""));
+            Assert.Contains("kiedy", LunaFileFramesSchema.Frames["Rezerwacja"]);
+            Assert.True(Annotation.Exists("kiedy", "Rezerwacja", LunaProject.LUNA_SCHEMA_FRAMES));
+            project.Close();
+        }
     }
 }

@@ -65,7 +65,7 @@ namespace ManufakturzystaBeta.Tests
             form.Job = job;
             form.JobFinished += delegate { finished = true; };
             form.JobAborted += delegate { aborted = true; };
-            Helpers.OnDialog(f => f.Controls.OfType<Button>().Single().PerformClick());
+            Helpers.OnDialog(f => f.Controls.OfType<Button>().Single().PerformClick(), true);
 
             form.ShowDialog();
 

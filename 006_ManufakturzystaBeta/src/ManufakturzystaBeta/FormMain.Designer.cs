@@ -949,7 +949,17 @@ namespace ManufakturzystaBeta
             openFileDialog1.Title = "Otwórz plik Manfuakturzysta 1.0";
             if (openFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                LibMan1.Project.Man1Project m1p = new LibMan1.Project.Man1Project(openFileDialog1.FileName);
+                LibMan1.Project.Man1Project m1p;
+                try
+                {
+                    m1p = new LibMan1.Project.Man1Project(openFileDialog1.FileName);
+                }
+                catch (Exception ex)
+                {
+                    ErrorLog.Log(ex);
+                    MessageBox.Show(ex.Message, "Problem podczas otwarcia pliku", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
 
                 LibMan1.Project.Man1Perspective p = new LibMan1.Project.Man1Perspective();
                 p.Parent = this;
