@@ -286,6 +286,7 @@ namespace AnnotatorTool
         }
 
         public Annotation QuickAddAnnotation = null;
+        private bool inputHandlersAttached = false;
         public AnnotatorTool()
         {
             InitializeComponent();
@@ -1486,17 +1487,20 @@ namespace AnnotatorTool
         public void Clear()
         {
             agrid = new AGrid(panelGrid);
+            agrid.SelectedAnnotationChanged += new AGrid.SelectedAnnotationChangedDelegate(action_agrid_SelectedAnnotationChanged);
         }
 
         /// <summary>
-        /// Input handlers are attached here, so the panel reacts to mouse and keys only after a
-        /// document has been loaded.
+        /// Input handlers are attached here, once, so the panel reacts to mouse and keys only after
+        /// a document has been loaded.
         /// </summary>
         public void LoadDocument(Document document)
         {
             agrid.LoadDocument(document);
             agrid.CreateTheGrid();
             agrid.UpdateSizes();
+            if (inputHandlersAttached) { agrid.Paint(); return; }
+            inputHandlersAttached = true;
             this.KeyUp += new KeyEventHandler(action_annotatorTool_KeyUp);
             this.KeyDown += new KeyEventHandler(action_annotatorTool_KeyDown);
             panelGrid.MouseDown += new MouseEventHandler(action_panelGrid_MouseDown);

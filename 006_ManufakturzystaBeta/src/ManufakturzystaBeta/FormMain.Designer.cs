@@ -744,6 +744,7 @@ namespace ManufakturzystaBeta
 
         private void viewOznaczanieToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            openPerspective(typeof(ManufakturzystaBeta.Perspectives.PerspectiveAnnotation));
         }
 
         private void schematAdnotacjiToolStripMenuItem_Click(object sender, EventArgs e)
@@ -843,6 +844,7 @@ namespace ManufakturzystaBeta
                         currentPerspective.Visible = false;
                     currentPerspective = perspectives[i];
                     currentPerspective.Visible = true;
+                    ((ManufakturzystaBeta.Perspectives.Perspective)currentPerspective).Open();
                 }
             }
         }

@@ -47,6 +47,7 @@ namespace ManufakturzystaBeta.Perspectives
 		public PerspectiveAnnotation()
 		{
 			InitializeComponent();
+			annotatorTool1.AfterSelectedAnnotationChanged += annotatorTool1_SelectedAnnotationChanged;
         }
 
         /// <summary>
@@ -75,9 +76,37 @@ namespace ManufakturzystaBeta.Perspectives
 			annotatorTool1.QuickAddAnnotation = annotation;
 		}
 
+		/// <summary>
+		/// Loads the project's tagged text with the selected file's annotation uses, and the file's
+		/// schemas into the schema list.
+		/// </summary>
 		private void listBoxFiles_SelectedIndexChanged(object sender, EventArgs e)
 		{
-           
+			selectedFileIndex = listBoxFiles.SelectedIndex;
+			toolStripButtonFileSave.Enabled = toolStripButtonFileDelete.Enabled = selectedFileIndex != -1;
+			if (selectedFileIndex == -1)
+				return;
+			annotationsList1.LoadSchemaFiles(MnfProject.CurrentProject.AnnotationFileNames[listBoxFiles.Text]);
+			annotatorTool1_AnnotationsLoaded();
+			AnnotationFile annotationFile = new AnnotationFile(listBoxFiles.Text);
+			LibManufakturzysta.Struct.Document document = new LibManufakturzysta.Struct.Document();
+			StreamReader reader = new StreamReader(MnfProject.CurrentProject.TaggedFileName);
+			TaggerLib.Sentencer sentencer = new TaggerLib.Sentencer(new TaggerLib.Readers.TaggedTextReader(reader));
+			int tokenNr = 0;
+			for (TaggerLib.Sentence sentence = sentencer.GetSentence(); sentence != null; sentence = sentencer.GetSentence())
+			{
+				LibManufakturzysta.Struct.Sentence s = new LibManufakturzysta.Struct.Sentence();
+				foreach (TaggerLib.Token token in sentence.ToArray())
+					s.Tokens.Add(new LibManufakturzysta.Struct.Token(tokenNr++, token.Orth));
+				document.Sentences.Add(s);
+			}
+			reader.Close();
+			document.AnnotationUses.AddRange(annotationFile.AnnotationUses);
+			annotatorTool1.Clear();
+			annotationAttributesEditor1.Grid = annotatorTool1.Grid;
+			annotatorTool1.LoadDocument(document);
+			annotatorTool1.CreateAnnotationsContextMenu();
+			annotatorTool1_FileLoaded();
 		}
 
         private void annotatorTool1_FileLoaded()
@@ -144,7 +173,13 @@ namespace ManufakturzystaBeta.Perspectives
 
 		private void toolStripButtonFileSave_Click(object sender, EventArgs e)
 		{
-            
+			if (selectedFileIndex == -1)
+				return;
+			AnnotationFile annotationFile = new AnnotationFile(MnfProject.CurrentProject.TaggedFileName, listBoxFiles.Text, MnfProject.CurrentProject.AnnotationFileNames[listBoxFiles.Text]);
+			foreach (List<List<AnnotationUse>> sentenceUses in annotatorTool1.GetAnnotationUses())
+				foreach (List<AnnotationUse> uses in sentenceUses)
+					annotationFile.AnnotationUses.AddRange(uses);
+			annotationFile.SaveToFile();
 		}
 
 		private void toolStripButtonFileDelete_Click(object sender, EventArgs e)

@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AnnotatorTool.AnnotationsList;
+using LibManufakturzysta.Tools;
+using Manufakturzysta;
+using ManufakturzystaBeta.Perspectives;
+using Xunit;
+
+namespace ManufakturzystaBeta.Tests
+{
+    public class PerspectiveTests
+    {
+        static void Handler(FormMain form, string name)
+        {
+            typeof(FormMain).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+        }
+
+        static MnfProject Project(string dir, string tagged)
+        {
+            MnfProject project = new MnfProject("Projekt", Path.Combine(dir, "p.mpf"));
+            project.Document = tagged;
+            project.TaggedFileName = tagged;
+            return project;
+        }
+
+        [Fact]
+        public void AnnotationPerspectiveListsLoadsSavesAddsAndDeletesAnnotationFiles()
+        {
+            string dir = Helpers.DataDir("luna");
+            string tagged = Path.Combine(dir, "tekst.xml");
+            File.WriteAllText(Path.Combine(dir, "tekst.txt"), "Ala ma kota. Kot śpi.");
+            ManufakturzystaBeta.Data.Takipi.TaKIPI.PathToExe = Path.Combine(Helpers.ProgramDir, "Tools", "Takipi", "takipi.exe");
+            File.Move(new ManufakturzystaBeta.Data.Takipi.TaKIPI().Parse(Path.Combine(dir, "tekst.txt")), tagged);
+            string schema = Path.Combine(dir, "schemat.xml");
+            File.Copy(Path.Combine(Helpers.ProgramDir, "files", "Luna.xml"), schema);
+            MnfProject project = Project(dir, tagged);
+            string annotations = Path.Combine(dir, "anotacje.xml");
+            new AnnotationFile(tagged, annotations, new List<string>()).SaveToFile();
+            project.AnnotationFileNames.Add(annotations, new List<string> { schema });
+            FormMain form = new FormMain();
+            form.Show();
+            form.Project = project;
+
+            Handler(form, "viewOznaczanieToolStripMenuItem_Click");
+            PerspectiveAnnotation per = form.Controls.OfType<PerspectiveAnnotation>().Single();
+            ListBox files = Helpers.Field<ListBox>(per, "listBoxFiles");
+            Assert.Equal(new object[] { annotations }, files.Items.Cast<object>());
+
+            files.SelectedIndex = 0;
+            AnnotatorTool.AnnotatorTool tool = Helpers.Field<AnnotatorTool.AnnotatorTool>(per, "annotatorTool1");
+            AnnotationsList list = Helpers.Field<AnnotationsList>(per, "annotationsList1");
+            Assert.Equal(7, tool.Grid.agTokens.Count);
+            Assert.Equal("chunks", list.groups[0].name);
+            list.SelectedAnnotation = list.groups[0].annotations[0];
+            Assert.Equal("schemat::NP", tool.QuickAddAnnotation.Name);
+            Helpers.SelectTokens(tool, 1, 2);
+            Helpers.Mouse(tool, "MouseUp", MouseButtons.Left, Helpers.TokenPoint(tool, 2));
+            Helpers.SelectAnnotation(tool, Helpers.Use(tool, "schemat::NP"));
+            Assert.Same(Helpers.Use(tool, "schemat::NP"), Helpers.Field<AnnotatorTool.AnnotationAttributesEditor.AnnotationAttributesEditor>(per, "annotationAttributesEditor1").AnnotationUse);
+            Helpers.Field<ToolStripButton>(per, "toolStripButtonFileSave").PerformClick();
+            files.SelectedIndex = -1;
+            files.SelectedIndex = 0;
+            AnnotationUse np = Helpers.Use(tool, "schemat::NP");
+            Assert.Equal(1, np.From);
+            Assert.Equal(2, np.To);
+
+            string added = Path.Combine(dir, "nowy.xml");
+            Helpers.OnDialog(f => { Helpers.All<ManufakturzystaBeta.Controls.TextBoxFile>(f).Single().FileName = added; f.DialogResult = DialogResult.OK; });
+            Helpers.Field<ToolStripButton>(per, "toolStripButtonNewFile").PerformClick();
+            Assert.True(File.Exists(added));
+            Assert.True(project.AnnotationFileNames.ContainsKey(added));
+
+            files.SelectedIndex = 1;
+            Helpers.OnDialog(f => f.DialogResult = DialogResult.OK);
+            Helpers.Field<ToolStripButton>(per, "toolStripButtonFileDelete").PerformClick();
+            Assert.False(File.Exists(added));
+            Assert.Equal(1, files.Items.Count);
+
+            Helpers.Field<ToolStripButton>(per, "toolStripButtonFiles").PerformClick();
+            Assert.False(Helpers.Field<GroupBox>(per, "groupBoxFiles").Visible);
+            Helpers.Field<ToolStripButton>(per, "toolStripButtonAttributes").PerformClick();
+            Assert.False(Helpers.Field<Control>(per, "annotationAttributesEditor1").Visible);
+            form.Close();
+        }
+
+        [Fact]
+        public void MorphPerspectiveShowsTheTaggedFileInBatchesAndClosesThroughTheCorpusJobs()
+        {
+            string dir = Helpers.DataDir("luna");
+            string tagged = Path.Combine(dir, "tekst.xml");
+            File.WriteAllText(Path.Combine(dir, "tekst.txt"), "Ala ma. Kot śpi. Pies je.");
+            ManufakturzystaBeta.Data.Takipi.TaKIPI.PathToExe = Path.Combine(Helpers.ProgramDir, "Tools", "Takipi", "takipi.exe");
+            File.Move(new ManufakturzystaBeta.Data.Takipi.TaKIPI().Parse(Path.Combine(dir, "tekst.txt")), tagged);
+            FormMain form = new FormMain();
+            form.Show();
+            Application.DoEvents();
+            Configuration.TokensLimit = 7;
+            form.Project = Project(dir, tagged);
+
+            Handler(form, "panelBt1_Click");
+            PerspectiveMorph per = form.Controls.OfType<PerspectiveMorph>().Single();
+            ManufakturzystaPanel panel = Helpers.All<ManufakturzystaPanel>(per).Single();
+            Assert.Equal(new[] { "Ala ma.", "Kot śpi." }, panel.Sentences.Select(s => s.ToString()));
+            Assert.True(File.Exists(tagged + ".tmp"));
+
+            Helpers.All<ToolStrip>(per).Single().Items[0].PerformClick();
+            Assert.Equal(new[] { "Pies je." }, panel.Sentences.Select(s => s.ToString()));
+
+            Assert.True(form.CloseCurrentProject());
+            Assert.False(File.Exists(tagged + ".tmp"));
+            Assert.Null(form.Project);
+            Configuration.TokensLimit = 1000;
+            form.Close();
+        }
+    }
+}
