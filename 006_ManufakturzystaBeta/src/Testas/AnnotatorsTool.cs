@@ -198,7 +198,7 @@ namespace Testas
         {
             // The schema list is static, so loading clears the annotations of any earlier
             // document.
-            Annotation.Annotations.Clear();
+            Annotation.Clear();
             foreach (string name in schemaAnnotationsFileNames)
                 Annotation.LoadAnnotationsFile(name);
 
