@@ -165,5 +165,21 @@ namespace ManufakturzystaBeta.Tests
             Assert.True(Annotation.Exists("kiedy", "Rezerwacja", LunaProject.LUNA_SCHEMA_FRAMES));
             project.Close();
         }
+        [Fact]
+        public void FrameHeadEditedBesideTheGridIsSavedToTheFramesFile()
+        {
+            string dir = Helpers.DataDir("luna");
+            LunaProject project;
+            LunaPerspective per = Helpers.OpenLuna(dir, out project);
+            Helpers.SelectAnnotation(per.AnnotatorTool, Helpers.Use(per.AnnotatorTool, "Podroz"));
+            AnnotatorTool.AnnotationAttributesEditor.AttributePicker head = Helpers.All<AnnotatorTool.AnnotationAttributesEditor.AttributePicker>(per).Single(p => p.InitialAttribute.Name == "head");
+            ComboBox box = head.Controls.OfType<ComboBox>().Single();
+            box.Text = "jechać";
+            typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box, new object[] { new KeyEventArgs(Keys.Return) });
+
+            Assert.True(per.Changed);
+            Helpers.Save(per, project);
+            Assert.Contains("head=\"jechać\"", File.ReadAllText(Path.Combine(dir, "dlg_frames.xml")));
+        }
     }
 }

@@ -51,11 +51,36 @@ namespace LibLuna.Project
             Controls.Add(annotationAttributesEditor);
             Controls.Add(annotatorStatus);
 
-            annotatorTool.AfterSelectedAnnotationChanged += delegate(AnnotationUse oldSelection, AnnotationUse newSelection) { annotationAttributesEditor.AnnotationUse = newSelection; };
-            annotationAttributesEditor.AfterAttributesValuesChanged += delegate { changed = true; };
+            annotatorTool.AfterSelectedAnnotationChanged += annotatorTool_SelectedAnnotationChanged;
+            annotationAttributesEditor.AfterAttributesValuesChanged += annotationAttributesEditor_AttributesValuesChanged;
             annotationAttributesEditor.AfterAnnotationTypeChanged += delegate { changed = true; };
             annotatorTool.OnAddNewFrameEvent += AddNewFrame;
             annotatorTool.OnAddNewFrameElementEvent += AddNewFrameElement;
+        }
+
+        /// <summary>
+        /// A frame keeps its head and subset in Attributes; they are shown to the attributes editor
+        /// as a row of values and copied back when the row is changed.
+        /// </summary>
+        private void annotatorTool_SelectedAnnotationChanged(AnnotationUse oldSelection, AnnotationUse newSelection)
+        {
+            if (newSelection != null && newSelection.Attributes.Count > 0 && newSelection.AttributesValueSetsCount == 0)
+            {
+                Dictionary<Manufakturzysta.Annotations.Attribute, string> values = new Dictionary<Manufakturzysta.Annotations.Attribute, string>();
+                foreach (KeyValuePair<string, string> attribute in newSelection.Attributes)
+                    values.Add(new Manufakturzysta.Annotations.Attribute(attribute.Key, "string"), attribute.Value);
+                newSelection.AttributeValueSets.Add(values);
+            }
+            annotationAttributesEditor.AnnotationUse = newSelection;
+        }
+
+        private void annotationAttributesEditor_AttributesValuesChanged(AnnotatorTool.AnnotationChangeHistory.ChangeAttributesValues change)
+        {
+            changed = true;
+            AnnotationUse use = annotationAttributesEditor.AnnotationUse;
+            if (use.Attributes.Count > 0)
+                foreach (KeyValuePair<Manufakturzysta.Annotations.Attribute, string> value in use.AttributeValueSets[0])
+                    use.Attributes[value.Key.Name] = value.Value;
         }
 
         /// <summary>
