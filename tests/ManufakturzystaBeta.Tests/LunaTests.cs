@@ -107,6 +107,9 @@ namespace ManufakturzystaBeta.Tests
             LunaPerspective per = Helpers.OpenLuna(dir, out project);
 
             Helpers.SelectTokens(per.AnnotatorTool, 0, 0);
+            Helpers.OnDialog(f => { f.Controls.OfType<TextBox>().Single().Text = " "; f.DialogResult = DialogResult.OK; });
+            Helpers.ClickMenu(per.AnnotatorTool, "Wstaw", "słowa przed ...");
+            Assert.False(per.Changed);
             Helpers.OnDialog(f => { f.Controls.OfType<TextBox>().Single().Text = "No to"; f.DialogResult = DialogResult.OK; });
             Helpers.ClickMenu(per.AnnotatorTool, "Wstaw", "słowa przed ...");
             Assert.True(per.Changed);

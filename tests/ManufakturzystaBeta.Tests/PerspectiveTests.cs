@@ -116,5 +116,32 @@ namespace ManufakturzystaBeta.Tests
             Configuration.TokensLimit = 1000;
             form.Close();
         }
+        [Fact]
+        public void SchemaListEditorChecksTheSchemasOfTheSelectedFileAndTheListLoadsThem()
+        {
+            string dir = Helpers.DataDir("luna");
+            string schema = Path.Combine(dir, "schemat.xml");
+            File.Copy(Path.Combine(Helpers.ProgramDir, "files", "Luna.xml"), schema);
+            File.WriteAllText(Path.Combine(dir, "tekst.xml"), "<chunk><tok><orth>Ala</orth></tok></chunk>");
+            MnfProject project = Project(dir, Path.Combine(dir, "tekst.xml"));
+            project.SchemaFileNames.Add(schema);
+            project.AnnotationFileNames.Add(Path.Combine(dir, "a.xml"), new List<string>());
+            MnfProject.CurrentProject = project;
+            PerspectiveAnnotation per = new PerspectiveAnnotation();
+            per.Open();
+            ListBox files = Helpers.Field<ListBox>(per, "listBoxFiles");
+            typeof(ListBox).GetProperty("SelectedIndex").SetValue(files, 0);
+            Helpers.OnDialog(f =>
+            {
+                CheckedListBox schemas = Helpers.All<CheckedListBox>(f).Single();
+                schemas.SetItemChecked(0, true);
+                f.Close();
+            });
+
+            typeof(PerspectiveAnnotation).GetMethod("toolStripButtonSchemasList_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(per, new object[] { null, EventArgs.Empty });
+
+            Assert.Equal(new[] { schema }, project.AnnotationFileNames[Path.Combine(dir, "a.xml")]);
+            Assert.Contains("chunks", Helpers.Field<AnnotationsList>(per, "annotationsList1").groups.Select(g => g.name));
+        }
     }
 }
