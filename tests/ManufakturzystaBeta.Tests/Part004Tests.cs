@@ -216,5 +216,43 @@ namespace ManufakturzystaBeta.Tests
             Assert.Equal("12:01", File.ReadAllText(log).Trim());
             Assert.Equal(1, backup.NoChanges);
         }
+        [Fact]
+        public void GoToDialogAcceptsOnlyANumberInItsRange()
+        {
+            Manufakturzysta.Forms.FormGoTo form = new Manufakturzysta.Forms.FormGoTo();
+            form.TokensRangeFrom = 1;
+            form.TokensRangeTo = 10;
+            form.Show();
+            string warning = null;
+            Helpers.Field<TextBox>(form, "textBox1").Text = "11";
+            Helpers.OnDialog(box => { warning = Helpers.MessageText(box); box.Close(); });
+            Helpers.Field<Button>(form, "buttonGo").PerformClick();
+            Assert.Equal("Podaj wartość z zakresu 1-10", warning);
+
+            Helpers.Field<TextBox>(form, "textBox1").Text = "10";
+            Helpers.Field<Button>(form, "buttonGo").PerformClick();
+            Assert.Equal(DialogResult.OK, form.DialogResult);
+            Assert.Equal(10, form.Number);
+        }
+
+        [Fact]
+        public void HtmlWriterWritesATable()
+        {
+            string file = Path.GetTempFileName();
+            LibManufakturzysta.Files.HtmlWriter html = new LibManufakturzysta.Files.HtmlWriter(file);
+            html.WriteDefaultHeader();
+            html.StartTable();
+            html.WriteTableHeaderRow(new[] { "a", "b" });
+            html.StartTableRow();
+            html.WriteTableCell("1");
+            html.EndTableRow();
+            html.EndTable();
+            html.Close();
+
+            string text = File.ReadAllText(file);
+            Assert.Contains("<table>", text);
+            Assert.Contains("1", text);
+            Assert.EndsWith("</html>", text.Trim());
+        }
     }
 }
