@@ -131,17 +131,24 @@ namespace ManufakturzystaBeta.Tests
             per.Open();
             ListBox files = Helpers.Field<ListBox>(per, "listBoxFiles");
             typeof(ListBox).GetProperty("SelectedIndex").SetValue(files, 0);
-            Helpers.OnDialog(f =>
+            MethodInfo edit = typeof(PerspectiveAnnotation).GetMethod("toolStripButtonSchemasList_Click", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (bool check in new[] { true, false })
             {
-                CheckedListBox schemas = Helpers.All<CheckedListBox>(f).Single();
-                schemas.SetItemChecked(0, true);
-                f.Close();
-            });
+                bool shownChecked = false;
+                Helpers.OnDialog(f =>
+                {
+                    CheckedListBox schemas = Helpers.All<CheckedListBox>(f).Single();
+                    shownChecked = schemas.GetItemChecked(0);
+                    schemas.SetItemChecked(0, check);
+                    f.Close();
+                });
 
-            typeof(PerspectiveAnnotation).GetMethod("toolStripButtonSchemasList_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(per, new object[] { null, EventArgs.Empty });
+                edit.Invoke(per, new object[] { null, EventArgs.Empty });
 
-            Assert.Equal(new[] { schema }, project.AnnotationFileNames[Path.Combine(dir, "a.xml")]);
-            Assert.Contains("chunks", Helpers.Field<AnnotationsList>(per, "annotationsList1").groups.Select(g => g.name));
+                Assert.Equal(!check, shownChecked);
+                Assert.Equal(check ? new[] { schema } : new string[0], project.AnnotationFileNames[Path.Combine(dir, "a.xml")]);
+                Assert.Equal(check, Helpers.Field<AnnotationsList>(per, "annotationsList1").groups.Any(g => g.name == "chunks"));
+            }
         }
     }
 }

@@ -7,9 +7,7 @@ namespace ManufakturzystaBeta.Forms {
 
     public partial class FormSchemaListEditor : System.Windows.Forms.Form {
         /// <summary>
-        /// The checked state is applied here, and CheckedSchema is a property set after
-        /// construction, so checkedSchemas is still null at this point and every item starts
-        /// unchecked.
+        /// Items start unchecked; setting CheckedSchema checks the ones it holds.
         /// </summary>
         public FormSchemaListEditor() {
             InitializeComponent();
@@ -29,6 +27,8 @@ namespace ManufakturzystaBeta.Forms {
         public List<string> CheckedSchema {
             get { return this.checkedSchemas; }
             set {
+                for (int index = 0; index < this.checkedListBoxSchemas.Items.Count; index++)
+                    this.checkedListBoxSchemas.SetItemChecked(index, value != null && value.Contains((string)this.checkedListBoxSchemas.Items[index]));
                 this.checkedSchemas = value;
 
                 if (value != null)
