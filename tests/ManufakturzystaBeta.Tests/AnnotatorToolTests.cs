@@ -107,7 +107,7 @@ namespace ManufakturzystaBeta.Tests
             List<ChangeAnnotationPosition> moves = new List<ChangeAnnotationPosition>();
             tool.AfterAnnotationMove += c => moves.Add(c);
             AnnotationUse ticket = Helpers.Use(tool, "TICKET");
-            typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(tool, new object[] { new KeyEventArgs(Keys.ShiftKey | Keys.Shift) });
+            Helpers.Key(tool, Keys.ShiftKey | Keys.Shift);
 
             Helpers.Mouse(tool, "MouseDown", MouseButtons.Left, Helpers.UsePoint(tool, ticket));
             Helpers.Mouse(tool, "MouseMove", MouseButtons.Left, Helpers.TokenPoint(tool, 4));
@@ -220,7 +220,7 @@ namespace ManufakturzystaBeta.Tests
             Assert.Equal("main", picker.InitialAttribute.Name);
             ComboBox box = picker.Controls.OfType<ComboBox>().Single();
             box.Text = "word_2";
-            typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box, new object[] { new KeyEventArgs(Keys.Return) });
+            Helpers.Key(box, Keys.Return);
 
             Assert.Equal("word_2", np.AttributeValueSets[0].Single().Value);
             Assert.NotNull(values);

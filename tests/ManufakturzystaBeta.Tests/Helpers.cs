@@ -189,5 +189,16 @@ namespace ManufakturzystaBeta.Tests
                     return (string)field.GetValue(box);
             return null;
         }
+        /// <summary>
+        /// dir/tekst.xml: the text tagged by the tagger stand-in, as TaKIPI.Parse makes it.
+        /// </summary>
+        public static string TaggedText(string dir, string text)
+        {
+            File.WriteAllText(Path.Combine(dir, "tekst.txt"), text);
+            ManufakturzystaBeta.Data.Takipi.TaKIPI.PathToExe = Path.Combine(Helpers.ProgramDir, "Tools", "Takipi", "takipi.exe");
+            string tagged = Path.Combine(dir, "tekst.xml");
+            File.Move(new ManufakturzystaBeta.Data.Takipi.TaKIPI().Parse(Path.Combine(dir, "tekst.txt")), tagged);
+            return tagged;
+        }
     }
 }

@@ -178,7 +178,7 @@ namespace ManufakturzystaBeta.Tests
             AnnotatorTool.AnnotationAttributesEditor.AttributePicker head = Helpers.All<AnnotatorTool.AnnotationAttributesEditor.AttributePicker>(per).Single(p => p.InitialAttribute.Name == "head");
             ComboBox box = head.Controls.OfType<ComboBox>().Single();
             box.Text = "jechać";
-            typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box, new object[] { new KeyEventArgs(Keys.Return) });
+            Helpers.Key(box, Keys.Return);
 
             Assert.True(per.Changed);
             Helpers.Save(per, project);

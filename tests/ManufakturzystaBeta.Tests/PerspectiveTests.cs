@@ -31,10 +31,7 @@ namespace ManufakturzystaBeta.Tests
         public void AnnotationPerspectiveListsLoadsSavesAddsAndDeletesAnnotationFiles()
         {
             string dir = Helpers.DataDir("luna");
-            string tagged = Path.Combine(dir, "tekst.xml");
-            File.WriteAllText(Path.Combine(dir, "tekst.txt"), "Ala ma kota. Kot śpi.");
-            ManufakturzystaBeta.Data.Takipi.TaKIPI.PathToExe = Path.Combine(Helpers.ProgramDir, "Tools", "Takipi", "takipi.exe");
-            File.Move(new ManufakturzystaBeta.Data.Takipi.TaKIPI().Parse(Path.Combine(dir, "tekst.txt")), tagged);
+            string tagged = Helpers.TaggedText(dir, "Ala ma kota. Kot śpi.");
             string schema = Path.Combine(dir, "schemat.xml");
             File.Copy(Path.Combine(Helpers.ProgramDir, "files", "Luna.xml"), schema);
             MnfProject project = Project(dir, tagged);
@@ -91,10 +88,7 @@ namespace ManufakturzystaBeta.Tests
         public void MorphPerspectiveShowsTheTaggedFileInBatchesAndClosesThroughTheCorpusJobs()
         {
             string dir = Helpers.DataDir("luna");
-            string tagged = Path.Combine(dir, "tekst.xml");
-            File.WriteAllText(Path.Combine(dir, "tekst.txt"), "Ala ma. Kot śpi. Pies je.");
-            ManufakturzystaBeta.Data.Takipi.TaKIPI.PathToExe = Path.Combine(Helpers.ProgramDir, "Tools", "Takipi", "takipi.exe");
-            File.Move(new ManufakturzystaBeta.Data.Takipi.TaKIPI().Parse(Path.Combine(dir, "tekst.txt")), tagged);
+            string tagged = Helpers.TaggedText(dir, "Ala ma. Kot śpi. Pies je.");
             FormMain form = new FormMain();
             form.Show();
             Application.DoEvents();

@@ -102,11 +102,7 @@ namespace ManufakturzystaBeta.Tests
         public void Version1FileOpensWithItsAnnotationsAndAMissingAnnotationFileIsAnError()
         {
             string dir = Helpers.DataDir("luna");
-            string tagged = Path.Combine(dir, "tekst.xml");
-            File.WriteAllText(Path.Combine(dir, "tekst.txt"), "Ala ma kota. Kot ma Alę.");
-            new ManufakturzystaBeta.Data.Takipi.TaKIPI();
-            ManufakturzystaBeta.Data.Takipi.TaKIPI.PathToExe = Tagger;
-            File.Move(new ManufakturzystaBeta.Data.Takipi.TaKIPI().Parse(Path.Combine(dir, "tekst.txt")), tagged);
+            string tagged = Helpers.TaggedText(dir, "Ala ma kota. Kot ma Alę.");
             Annotation.Clear();
             AnnotationFile annotations = new AnnotationFile(tagged, Path.Combine(dir, "tekst.annotated.xml"), new List<string>());
             annotations.AnnotationUses.Add(new AnnotationUse(Annotation.GetAnnotationByName("NP"), 4, 5));

@@ -10,15 +10,6 @@ namespace ManufakturzystaBeta.Tests
 {
     public class UnreachedPartsTests
     {
-        static string TaggedText(string dir, string text)
-        {
-            File.WriteAllText(Path.Combine(dir, "tekst.txt"), text);
-            ManufakturzystaBeta.Data.Takipi.TaKIPI.PathToExe = Path.Combine(Helpers.ProgramDir, "Tools", "Takipi", "takipi.exe");
-            string tagged = Path.Combine(dir, "tekst.xml");
-            File.Move(new ManufakturzystaBeta.Data.Takipi.TaKIPI().Parse(Path.Combine(dir, "tekst.txt")), tagged);
-            return tagged;
-        }
-
         static AnnotatorsTool Start(string tagged, string annotations, string schema)
         {
             TaggerLib.Readers.Reader.nr = 0;
@@ -44,7 +35,7 @@ namespace ManufakturzystaBeta.Tests
         public void TestasAnnotatorShowsCellsSelectsHoversAddsAndSavesAnnotations()
         {
             string dir = Helpers.DataDir("luna");
-            string tagged = TaggedText(dir, "Ala ma kota. Kot śpi.");
+            string tagged = Helpers.TaggedText(dir, "Ala ma kota. Kot śpi.");
             string schema = Path.Combine(dir, "schemat.xml");
             File.Copy(Path.Combine(Helpers.ProgramDir, "files", "Luna.xml"), schema);
             string annotations = Path.Combine(dir, "anotacje.xml");
