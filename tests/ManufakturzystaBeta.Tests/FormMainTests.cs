@@ -16,6 +16,49 @@ namespace ManufakturzystaBeta.Tests
             return Helpers.Field<ToolStripMenuItem>(form, name);
         }
 
+        /// <summary>
+        /// Plik → Otwórz dokument Luna… with the file dialog answered by its Open button; a message
+        /// shown after it (unknown frames) is closed.
+        /// </summary>
+        static LunaPerspective OpenLuna(FormMain form, string words)
+        {
+            Helpers.Field<OpenFileDialog>(form, "openFileDialog1").FileName = words;
+            Timer message = null;
+            Helpers.OnDialog(f => { message = Helpers.OnDialog(m => m.Close()); Helpers.All<Button>(f).Single(b => b.Text == "Open").PerformClick(); });
+            MenuItem(form, "plikiLunaToolStripMenuItem").PerformClick();
+            message.Stop();
+            return form.Controls.OfType<LunaPerspective>().Single();
+        }
+
+        [Fact]
+        public void SaveAsIsOfferedOnlyWhileALunaDocumentIsOpen()
+        {
+            FormMain form = new FormMain();
+            form.Show();
+            OpenLuna(form, Path.Combine(Helpers.DataDir("luna"), "dlg_words.xml"));
+            Assert.True(MenuItem(form, "zapiszJakoToolStripMenuItem").Enabled);
+
+            MenuItem(form, "closeToolStripMenuItem").PerformClick();
+
+            Assert.Empty(form.Controls.OfType<LunaPerspective>());
+            Assert.False(MenuItem(form, "zapiszJakoToolStripMenuItem").Enabled);
+            form.Close();
+        }
+
+        [Fact]
+        public void TheShippedFramesSchemaGivesTheTokenMenuItsFramesAndTheNewFrameItem()
+        {
+            FormMain form = new FormMain();
+            form.Show();
+            LunaPerspective per = OpenLuna(form, Path.Combine(Helpers.DataDir("luna"), "dlg_words.xml"));
+
+            ToolStripMenuItem frames = Helpers.Item(Helpers.Field<ContextMenuStrip>(per.AnnotatorTool, "menuAnnotations").Items, "[Ramy]");
+            Assert.NotNull(Helpers.Item(frames.DropDownItems, "Podroz"));
+            Assert.Equal("Dodaj nową ramę ...", frames.DropDownItems[frames.DropDownItems.Count - 1].Text);
+            MenuItem(form, "closeToolStripMenuItem").PerformClick();
+            form.Close();
+        }
+
         [Fact]
         public void StartShowsTheTitledWindowWithItsMenusAndLoadsTheSavedSettings()
         {

@@ -939,6 +939,7 @@ namespace ManufakturzystaBeta
             lunaProject = null;
             this.closeToolStripMenuItem.Enabled = false;
             zapiszIZamknijToolStripMenuItem.Enabled = false;
+            this.zapiszJakoToolStripMenuItem.Enabled = false;
             this.zapiszIZamknijToolStripMenuItem.Click -= this.zapiszIZamknijToolStripMenuItem_Click;
             this.Controls.Remove(currentPerspective);
             currentPerspective = null;
