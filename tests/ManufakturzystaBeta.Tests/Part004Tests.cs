@@ -23,8 +23,11 @@ namespace ManufakturzystaBeta.Tests
             rtf.Text = "<orth>żółw</orth>";
             rtf.ColorTextUsingRegex("<orth>(?<orth>.+?)</orth>", 3, "orth");
 
-            Assert.Contains(@"<orth>\cf3\u380?\u243?\u322?w\cf0</orth>", rtf.RTFText);
+            Assert.Contains(@"<orth>\cf3 \u380?\u243?\u322?w\cf0 </orth>", rtf.RTFText);
             Assert.StartsWith(@"{\rtf1", rtf.RTFText);
+
+            rtf.ColorTextUsingRegex("<orth>(?<orth>.+?)</orth>", 1, "orth");
+            Assert.Contains(@"<orth>\cf1 \u380?\u243?\u322?w\cf0 </orth>", rtf.RTFText);
         }
 
         [Fact]

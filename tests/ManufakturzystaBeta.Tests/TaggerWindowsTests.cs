@@ -39,12 +39,12 @@ namespace ManufakturzystaBeta.Tests
             Application.DoEvents();
             Assert.True(Helpers.Field<bool>(form, "taggerLoaded"));
 
-            Helpers.Field<TextBox>(form, "textBox1").Text = "Żółw śpi";
+            Helpers.Field<TextBox>(form, "textBox1").Text = "Żółw o 8:00 śpi.";
             Helpers.Field<Button>(form, "buttonTag").PerformClick();
 
             RichTextBox result = Helpers.Field<RichTextBox>(form, "richTextBox");
             Assert.Contains("<orth>Żółw</orth>", result.Text);
-            Assert.Contains("<ctag>ign</ctag>", result.Text);
+            Assert.Equal(FormTakipiConsole.Tag("Żółw o 8:00 śpi."), result.Text);
             form.Close();
             Assert.True(form.IsDisposed);
         }

@@ -12,7 +12,6 @@ namespace ManufakturzystaBeta.Tests
     {
         static AnnotatorsTool Start(string tagged, string annotations, string schema)
         {
-            TaggerLib.Readers.Reader.nr = 0;
             Form form = new Form();
             form.ClientSize = new System.Drawing.Size(600, 400);
             AnnotatorsTool tool = new AnnotatorsTool();
@@ -58,6 +57,21 @@ namespace ManufakturzystaBeta.Tests
             Assert.Equal("schemat::NP", np.Annotation.Name);
             Assert.Equal(1, np.To);
             Assert.Equal("Snt", AnnotationGrid.tokens[4].annUses.Single().annotationUse.Annotation.Name);
+        }
+
+        [Fact]
+        public void TestasAnnotatorStartsASecondDocumentInTheSameControl()
+        {
+            string dir = Helpers.DataDir("luna");
+            string first = Path.Combine(dir, "pierwszy.xml");
+            File.Move(Helpers.TaggedText(dir, "Ala ma kota."), first);
+            string second = Helpers.TaggedText(dir, "Pies je.");
+            string schema = Path.Combine(Helpers.ProgramDir, "files", "Luna.xml");
+            AnnotatorsTool tool = Start(first, Path.Combine(dir, "a1.xml"), schema);
+
+            tool.StartAnnotation(second, Path.Combine(dir, "a2.xml"), new[] { schema });
+
+            Assert.Equal(new[] { "Pies", "je", "." }, AnnotationGrid.tokens.Select(c => c.token.Orth));
         }
 
         [Fact]

@@ -161,6 +161,7 @@ namespace Testas
             StreamReader st = null;
             try
             {
+                TaggerLib.Readers.Reader.nr = 0;
                 st = new StreamReader(taggedFileName, Encoding.UTF8);
                 TaggedTextReader ttr = new TaggedTextReader(st);
                 Sentencer s = new Sentencer(ttr);

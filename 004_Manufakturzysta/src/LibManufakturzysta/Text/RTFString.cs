@@ -127,10 +127,11 @@ namespace LibManufakturzysta.Text
                 if (m.Success) restoreColor = m.Value;
 
                 // The closing switch is inserted before the opening one because it lies further
-                // right and inserting it first keeps the match index valid.
-                tmpText = tmpText.Insert(matches[i].Index + matches[i].Length, restoreColor);
+                // right and inserting it first keeps the match index valid. Each switch ends with
+                // a space, so a digit or space of the text that follows stays text.
+                tmpText = tmpText.Insert(matches[i].Index + matches[i].Length, restoreColor + " ");
 
-                tmpText = tmpText.Insert(matches[i].Index, @"\cf" + colorIndex);
+                tmpText = tmpText.Insert(matches[i].Index, @"\cf" + colorIndex + " ");
             }
             this.rtfText = tmpText;
         }
@@ -151,7 +152,7 @@ namespace LibManufakturzysta.Text
 
                 // If the group already ends with a color switch, no restore is added, so repeated
                 // coloring does not pile up switches at the end.
-                if (!Regex.Match(group.Value, @"\\cf[0-9]+$").Success)
+                if (!Regex.Match(group.Value, @"\\cf[0-9]+ $").Success)
                 {                
                     string pretext = tmpText.Substring(0, group.Index + group.Length);
                     Match m = Regex.Match(pretext, @"\\cf[0-9]+",
@@ -159,15 +160,15 @@ namespace LibManufakturzysta.Text
                     string restoreColor = @"\cf0";
                     if (m.Success) restoreColor = m.Value;
 
-                    tmpText = tmpText.Insert(group.Index + group.Length, restoreColor);
+                    tmpText = tmpText.Insert(group.Index + group.Length, restoreColor + " ");
                 }
 
-                Match ms = Regex.Match(group.Value, @"^\\cf[0-9]+");
+                Match ms = Regex.Match(group.Value, @"^\\cf[0-9]+ ");
                 // A color switch at the start of the group is removed before the new one is
                 // inserted, so recoloring replaces the old color instead of nesting it.
                 if (ms.Success) tmpText = tmpText.Remove(group.Index, ms.Length);
 
-                tmpText = tmpText.Insert(group.Index, @"\cf" + colorIndex);
+                tmpText = tmpText.Insert(group.Index, @"\cf" + colorIndex + " ");
             }
             this.rtfText = tmpText;
 
