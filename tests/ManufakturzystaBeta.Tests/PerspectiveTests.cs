@@ -35,6 +35,7 @@ namespace ManufakturzystaBeta.Tests
             string schema = Path.Combine(dir, "schemat.xml");
             File.Copy(Path.Combine(Helpers.ProgramDir, "files", "Luna.xml"), schema);
             MnfProject project = Project(dir, tagged);
+            project.SchemaFileNames.Add(schema);
             string annotations = Path.Combine(dir, "anotacje.xml");
             new AnnotationFile(tagged, annotations, new List<string>()).SaveToFile();
             project.AnnotationFileNames.Add(annotations, new List<string> { schema });
@@ -72,6 +73,18 @@ namespace ManufakturzystaBeta.Tests
             Assert.True(project.AnnotationFileNames.ContainsKey(added));
 
             files.SelectedIndex = 1;
+            ToolStripButton schemas = Helpers.Field<ToolStripButton>(per, "toolStripButtonSchemasList");
+            Assert.True(schemas.Available);
+            Helpers.OnDialog(f => { Helpers.All<CheckedListBox>(f).Single().SetItemChecked(0, true); f.Close(); });
+            schemas.PerformClick();
+            Assert.Contains(list.groups, g => g.name == "chunks");
+            Helpers.SelectTokens(tool, 3, 4);
+            Helpers.ClickMenu(tool, "schemat", "chunks", "schemat::VP");
+            Helpers.Field<ToolStripButton>(per, "toolStripButtonFileSave").PerformClick();
+            files.SelectedIndex = 0;
+            files.SelectedIndex = 1;
+            Assert.Equal(3, Helpers.Use(tool, "schemat::VP").From);
+
             Helpers.OnDialog(f => f.DialogResult = DialogResult.OK);
             Helpers.Field<ToolStripButton>(per, "toolStripButtonFileDelete").PerformClick();
             Assert.False(File.Exists(added));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -173,8 +174,11 @@ namespace ManufakturzystaBeta.Tests
             TextBox text = editor.Controls.OfType<TextBox>().Single();
 
             text.Text = text.Text.Replace("\"VP\"", "\"PP\"");
+            Process.Start("chmod", "644 " + file).WaitForExit();
             editor.SaveFile();
             Assert.Contains("\"PP\"", File.ReadAllText(file));
+            Process stat = Process.Start(new ProcessStartInfo("stat", "-c %a " + file) { RedirectStandardOutput = true, UseShellExecute = false });
+            Assert.Equal("644", stat.StandardOutput.ReadToEnd().Trim());
 
             text.Text = "<annotations><group name=\"x\"><annotations><annotation name=\"A\"/></annotations></group></annotations>";
             string message = null;

@@ -79,7 +79,7 @@ namespace ManufakturzystaBeta.Forms
             string tmp = Path.GetTempFileName();
             File.WriteAllText(tmp, textBoxSchema.Text);
             if (IsReadable(tmp))
-                File.Copy(tmp, fileName, true);
+                File.WriteAllText(fileName, textBoxSchema.Text);
             else
                 MessageBox.Show("Schemat zawiera błędy i nie został zapisany", "Błąd", MessageBoxButtons.OK, MessageBoxIcon.Error);
             File.Delete(tmp);

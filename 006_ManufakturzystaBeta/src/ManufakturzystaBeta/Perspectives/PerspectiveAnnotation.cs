@@ -211,6 +211,7 @@ namespace ManufakturzystaBeta.Perspectives
 				if (!formSchemaListEditor.Modified)
 					return;
 				annotationsList1.LoadSchemaFiles(formSchemaListEditor.CheckedSchema);
+				annotatorTool1.CreateAnnotationsContextMenu();
 			}
 			catch (Exception ex)
 			{
@@ -437,7 +438,6 @@ namespace ManufakturzystaBeta.Perspectives
 			toolStripButtonSchemasList.Name = "toolStripButtonSchemasList";
 			toolStripButtonSchemasList.Size = new Size(23, 20);
 			toolStripButtonSchemasList.Text = "Edytuj listę schematów anotacji";
-			toolStripButtonSchemasList.Visible = false;
 			toolStripButtonSchemasList.Click += new EventHandler(toolStripButtonSchemasList_Click);
 			// 
 			// groupBoxFiles
