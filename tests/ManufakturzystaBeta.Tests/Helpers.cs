@@ -116,7 +116,8 @@ namespace ManufakturzystaBeta.Tests
         }
 
         /// <summary>
-        /// Answers the next modal dialog: runs answer on it once it is shown.
+        /// Answers the next modal dialog (the topmost, when one is shown over another): runs answer
+        /// on it once it is shown.
         /// </summary>
         public static Timer OnDialog(Action<Form> answer, bool threadForm = false)
         {
@@ -124,13 +125,15 @@ namespace ManufakturzystaBeta.Tests
             timer.Interval = 100;
             timer.Tick += delegate
             {
+                Form top = null;
                 foreach (Form form in Application.OpenForms)
                     if (form.Modal && threadForm == form is Manufakturzysta.Threads.ThreadForm)
-                    {
-                        timer.Stop();
-                        answer(form);
-                        return;
-                    }
+                        top = form;
+                if (top != null)
+                {
+                    timer.Stop();
+                    answer(top);
+                }
             };
             timer.Start();
             return timer;

@@ -21,7 +21,7 @@ namespace ManufakturzystaBeta.Tests
 
         static MnfProject Project(string dir, string tagged)
         {
-            MnfProject project = new MnfProject("Projekt", Path.Combine(dir, "p.mpf"));
+            MnfProject project = new MnfProject("Projekt", Path.ChangeExtension(tagged, ".mpf"));
             project.Document = tagged;
             project.TaggedFileName = tagged;
             return project;
@@ -123,6 +123,105 @@ namespace ManufakturzystaBeta.Tests
             Configuration.TokensLimit = 1000;
             form.Close();
         }
+        /// <summary>
+        /// dir/name: the text tagged by the tagger stand-in.
+        /// </summary>
+        static string Tagged(string dir, string name, string text)
+        {
+            File.Move(Helpers.TaggedText(dir, text), Path.Combine(dir, name));
+            return Path.Combine(dir, name);
+        }
+
+        static IEnumerable<string> MorphSentences(FormMain form)
+        {
+            return Helpers.All<ManufakturzystaPanel>(form.Controls.OfType<PerspectiveMorph>().Single()).Single().Sentences.Select(s => s.ToString());
+        }
+
+        [Fact]
+        public void AProjectOpenedWhileAnotherIsOpenClosesItAndIsTheOneShown()
+        {
+            string dir = Helpers.DataDir("luna");
+            string first = Tagged(dir, "a.xml", "Ala ma kota.");
+            MnfProject second = Project(dir, Tagged(dir, "b.xml", "Pies je."));
+            MnfProject.SerializeProject(second);
+            FormMain form = new FormMain();
+            form.Show();
+            form.Project = Project(dir, first);
+            Handler(form, "panelBt1_Click");
+            Assert.True(File.Exists(first + ".tmp"));
+
+            Helpers.Field<OpenFileDialog>(form, "openFileDialog1").FileName = second.ProjectFileName;
+            Helpers.OnDialog(f => Helpers.All<Button>(f).Single(b => b.Text == "Open").PerformClick());
+            Handler(form, "openToolStripMenuItem_Click");
+
+            Assert.False(File.Exists(first + ".tmp"));
+            Assert.Empty(form.Controls.OfType<PerspectiveMorph>());
+            Assert.Equal(second.ProjectFileName, form.Project.ProjectFileName);
+            form.Close();
+        }
+
+        [Fact]
+        public void AfterCloseTheNextProjectsMorphViewShowsItsSentences()
+        {
+            string dir = Helpers.DataDir("luna");
+            MnfProject second = Project(dir, Tagged(dir, "b.xml", "Pies je."));
+            MnfProject.SerializeProject(second);
+            FormMain form = new FormMain();
+            form.Show();
+            form.Project = Project(dir, Tagged(dir, "a.xml", "Ala ma kota."));
+            Handler(form, "panelBt1_Click");
+            Helpers.Field<ToolStripMenuItem>(form, "closeToolStripMenuItem").PerformClick();
+
+            typeof(FormMain).GetMethod("recentFilesToolStripMenuItem_DropDownItemClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(form, new object[] { null, new ToolStripItemClickedEventArgs(new ToolStripMenuItem(second.ProjectFileName)) });
+            Handler(form, "panelBt1_Click");
+
+            Assert.Equal(new[] { "Pies je." }, MorphSentences(form));
+            form.Close();
+        }
+
+        [Fact]
+        public void ViewMenuItemOpensTheMorphView()
+        {
+            string dir = Helpers.DataDir("luna");
+            FormMain form = new FormMain();
+            form.Show();
+            form.Project = Project(dir, Tagged(dir, "a.xml", "Ala ma kota."));
+
+            Helpers.Field<ToolStripMenuItem>(form, "gramaticToolStripMenuItem").PerformClick();
+
+            Assert.Equal(new[] { "Ala ma kota." }, MorphSentences(form));
+            form.Close();
+        }
+
+        [Fact]
+        public void GoToTokenSelectsTheSentenceHoldingItAndRefusesANumberOutOfRange()
+        {
+            string dir = Helpers.DataDir("luna");
+            FormMain form = new FormMain();
+            form.Show();
+            form.Project = Project(dir, Tagged(dir, "a.xml", "Ala ma. Kot śpi. Pies je."));
+            string range = null, refused = null;
+            Helpers.OnDialog(f =>
+            {
+                range = Helpers.Field<Label>(f, "labelRange").Text;
+                TextBox number = Helpers.Field<TextBox>(f, "textBox1");
+                Button go = Helpers.Field<Button>(f, "buttonGo");
+                number.Text = "9";
+                Helpers.OnDialog(box => { refused = box.Text; box.Close(); });
+                go.PerformClick();
+                number.Text = "4";
+                go.PerformClick();
+            });
+
+            Helpers.Field<ToolStripMenuItem>(form, "goToTokenToolStripMenuItem").PerformClick();
+
+            Assert.Equal("Zakres 0-8", range);
+            Assert.Equal("Niepoprawny indeks", refused);
+            Assert.Equal(1, Helpers.All<ListBox>(form.Controls.OfType<PerspectiveMorph>().Single()).Single().SelectedIndex);
+            form.Close();
+        }
+
         [Fact]
         public void SchemaListEditorChecksTheSchemasOfTheSelectedFileAndTheListLoadsThem()
         {

@@ -240,6 +240,7 @@ namespace ManufakturzystaBeta
             this.goToTokenToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.T | System.Windows.Forms.Keys.Control)));
             this.goToTokenToolStripMenuItem.Size = new System.Drawing.Size(193, 22);
             this.goToTokenToolStripMenuItem.Text = "Idź to tokenu...";
+            this.goToTokenToolStripMenuItem.Click += new System.EventHandler(this.goToTokenToolStripMenuItem_Click);
             // 
             // viewToolStripMenuItem
             // 
@@ -271,6 +272,7 @@ namespace ManufakturzystaBeta
             | System.Windows.Forms.Keys.Control)));
             this.gramaticToolStripMenuItem.Size = new System.Drawing.Size(257, 22);
             this.gramaticToolStripMenuItem.Text = "Edytor morfo-syntaktyczny";
+            this.gramaticToolStripMenuItem.Click += new System.EventHandler(this.panelBt1_Click);
             // 
             // toolStripSeparator3
             // 
@@ -620,7 +622,10 @@ namespace ManufakturzystaBeta
                 if (ret)
                 {
                     for (int i = 0; i < perspectives.Count; i++)
+                    {
+                        FormMainPerspective_OnClose(perspectives[i].GetType());
                         Controls.Remove(perspectives[i]);
+                    }
                     perspectives.Clear();
 
                     // saving current project
@@ -684,6 +689,8 @@ namespace ManufakturzystaBeta
                 FormNewProject newProject = new FormNewProject();
                 if (newProject.ShowDialog() == DialogResult.OK)
                 {
+                    if (!CloseCurrentProject())
+                        return;
                     Project = newProject.Project;
                     MnfProject.SerializeProject(Project);
                     OpenProject(Project.ProjectFileName);
@@ -704,6 +711,8 @@ namespace ManufakturzystaBeta
                 openFileDialog1.Filter = "Manufakturzysta Project File (*.mpf)|*.mpf";
                 if (openFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
+                    if (!CloseCurrentProject())
+                        return;
                     Project = MnfProject.DeserializeProject(openFileDialog1.FileName);
                     OpenProject(openFileDialog1.FileName);
                 }
@@ -726,6 +735,8 @@ namespace ManufakturzystaBeta
         {
             try
             {
+                if (!CloseCurrentProject())
+                    return;
                 this.Project = MnfProject.DeserializeProject(e.ClickedItem.Text);
                 MnfProject.CurrentProject = Project;
                 this.OpenProject(e.ClickedItem.Text);
@@ -799,6 +810,21 @@ namespace ManufakturzystaBeta
         private void panelBt1_Click(object sender, EventArgs e)
         {
             openPerspective(typeof(ManufakturzystaBeta.Perspectives.PerspectiveMorph));
+        }
+
+        private void goToTokenToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            openPerspective(typeof(ManufakturzystaBeta.Perspectives.PerspectiveMorph));
+            Manufakturzysta.ManufakturzystaPanel panel = ((ManufakturzystaBeta.Perspectives.PerspectiveMorph)currentPerspective).Panel;
+            List<TaggerLib.Sentence> sentences = panel.Sentences;
+            if (sentences.Count == 0)
+                return;
+            TaggerLib.Sentence last = sentences[sentences.Count - 1];
+            Manufakturzysta.Forms.FormGoTo goTo = new Manufakturzysta.Forms.FormGoTo();
+            goTo.TokensRangeFrom = sentences[0][0].Nr;
+            goTo.TokensRangeTo = last[last.Rozmiar - 1].Nr;
+            if (goTo.ShowDialog() == DialogResult.OK)
+                panel.SelectedSentence = sentences.FindIndex(s => s[s.Rozmiar - 1].Nr >= goTo.Number);
         }
 
         private void toolStripButtonAnn_Click(object sender, EventArgs e)

@@ -32,6 +32,11 @@ namespace ManufakturzystaBeta.Perspectives
             Controls.Add(toolStrip);
         }
 
+        public ManufakturzystaPanel Panel
+        {
+            get { return panel; }
+        }
+
         private void RunJob(AbstractJob job, string status)
         {
             ThreadForm form = new ThreadForm();
@@ -54,6 +59,7 @@ namespace ManufakturzystaBeta.Perspectives
             if (reader != null || MnfProject.CurrentProject == null || !File.Exists(MnfProject.CurrentProject.TaggedFileName))
                 return false;
             string fileName = MnfProject.CurrentProject.TaggedFileName;
+            Reader.nr = 0;
             reader = new TaggedTextReader(new StreamReader(fileName, Encoding.UTF8));
             sentencer = new Sentencer(reader);
             corporaSaver = new CorporaSaver(fileName);
