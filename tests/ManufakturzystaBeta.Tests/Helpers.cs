@@ -193,13 +193,14 @@ namespace ManufakturzystaBeta.Tests
             return null;
         }
         /// <summary>
-        /// dir/tekst.xml: the text tagged by the tagger stand-in, as TaKIPI.Parse makes it.
+        /// dir/name (tekst.xml unless given): the text tagged by the tagger stand-in, as TaKIPI.Parse
+        /// makes it.
         /// </summary>
-        public static string TaggedText(string dir, string text)
+        public static string TaggedText(string dir, string text, string name = "tekst.xml")
         {
             File.WriteAllText(Path.Combine(dir, "tekst.txt"), text);
             ManufakturzystaBeta.Data.Takipi.TaKIPI.PathToExe = Path.Combine(Helpers.ProgramDir, "Tools", "Takipi", "takipi.exe");
-            string tagged = Path.Combine(dir, "tekst.xml");
+            string tagged = Path.Combine(dir, name);
             File.Move(new ManufakturzystaBeta.Data.Takipi.TaKIPI().Parse(Path.Combine(dir, "tekst.txt")), tagged);
             return tagged;
         }

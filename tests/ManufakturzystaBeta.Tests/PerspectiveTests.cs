@@ -123,15 +123,6 @@ namespace ManufakturzystaBeta.Tests
             Configuration.TokensLimit = 1000;
             form.Close();
         }
-        /// <summary>
-        /// dir/name: the text tagged by the tagger stand-in.
-        /// </summary>
-        static string Tagged(string dir, string name, string text)
-        {
-            File.Move(Helpers.TaggedText(dir, text), Path.Combine(dir, name));
-            return Path.Combine(dir, name);
-        }
-
         static IEnumerable<string> MorphSentences(FormMain form)
         {
             return Helpers.All<ManufakturzystaPanel>(form.Controls.OfType<PerspectiveMorph>().Single()).Single().Sentences.Select(s => s.ToString());
@@ -141,8 +132,8 @@ namespace ManufakturzystaBeta.Tests
         public void AProjectOpenedWhileAnotherIsOpenClosesItAndIsTheOneShown()
         {
             string dir = Helpers.DataDir("luna");
-            string first = Tagged(dir, "a.xml", "Ala ma kota.");
-            MnfProject second = Project(dir, Tagged(dir, "b.xml", "Pies je."));
+            string first = Helpers.TaggedText(dir, "Ala ma kota.", "a.xml");
+            MnfProject second = Project(dir, Helpers.TaggedText(dir, "Pies je.", "b.xml"));
             MnfProject.SerializeProject(second);
             FormMain form = new FormMain();
             form.Show();
@@ -164,11 +155,11 @@ namespace ManufakturzystaBeta.Tests
         public void AfterCloseTheNextProjectsMorphViewShowsItsSentences()
         {
             string dir = Helpers.DataDir("luna");
-            MnfProject second = Project(dir, Tagged(dir, "b.xml", "Pies je."));
+            MnfProject second = Project(dir, Helpers.TaggedText(dir, "Pies je.", "b.xml"));
             MnfProject.SerializeProject(second);
             FormMain form = new FormMain();
             form.Show();
-            form.Project = Project(dir, Tagged(dir, "a.xml", "Ala ma kota."));
+            form.Project = Project(dir, Helpers.TaggedText(dir, "Ala ma kota.", "a.xml"));
             Handler(form, "panelBt1_Click");
             Helpers.Field<ToolStripMenuItem>(form, "closeToolStripMenuItem").PerformClick();
 
@@ -186,7 +177,7 @@ namespace ManufakturzystaBeta.Tests
             string dir = Helpers.DataDir("luna");
             FormMain form = new FormMain();
             form.Show();
-            form.Project = Project(dir, Tagged(dir, "a.xml", "Ala ma kota."));
+            form.Project = Project(dir, Helpers.TaggedText(dir, "Ala ma kota.", "a.xml"));
 
             Helpers.Field<ToolStripMenuItem>(form, "gramaticToolStripMenuItem").PerformClick();
 
@@ -200,7 +191,7 @@ namespace ManufakturzystaBeta.Tests
             string dir = Helpers.DataDir("luna");
             FormMain form = new FormMain();
             form.Show();
-            form.Project = Project(dir, Tagged(dir, "a.xml", "Ala ma. Kot śpi. Pies je."));
+            form.Project = Project(dir, Helpers.TaggedText(dir, "Ala ma. Kot śpi. Pies je.", "a.xml"));
             string range = null, refused = null;
             Helpers.OnDialog(f =>
             {

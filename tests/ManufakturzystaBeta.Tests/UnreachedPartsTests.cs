@@ -63,8 +63,7 @@ namespace ManufakturzystaBeta.Tests
         public void TestasAnnotatorStartsASecondDocumentInTheSameControl()
         {
             string dir = Helpers.DataDir("luna");
-            string first = Path.Combine(dir, "pierwszy.xml");
-            File.Move(Helpers.TaggedText(dir, "Ala ma kota."), first);
+            string first = Helpers.TaggedText(dir, "Ala ma kota.", "pierwszy.xml");
             string second = Helpers.TaggedText(dir, "Pies je.");
             string schema = Path.Combine(Helpers.ProgramDir, "files", "Luna.xml");
             AnnotatorsTool tool = Start(first, Path.Combine(dir, "a1.xml"), schema);
