@@ -46,6 +46,21 @@ namespace ManufakturzystaBeta.Tests
         }
 
         [Fact]
+        public void SaveAndCloseReleasesTheDocumentsPerspectiveSoItsGridGetsNoMoreEvents()
+        {
+            FormMain form = new FormMain();
+            form.Show();
+            string dir = Helpers.DataDir("luna");
+            LunaPerspective per = OpenLuna(form, Path.Combine(dir, "dlg_words.xml"));
+
+            MenuItem(form, "zapiszIZamknijToolStripMenuItem").PerformClick();
+
+            Assert.True(per.IsDisposed);
+            Assert.False(OpenLuna(form, Path.Combine(dir, "dlg_words.xml")).IsDisposed);
+            form.Close();
+        }
+
+        [Fact]
         public void TheShippedFramesSchemaGivesTheTokenMenuItsFramesAndTheNewFrameItem()
         {
             FormMain form = new FormMain();

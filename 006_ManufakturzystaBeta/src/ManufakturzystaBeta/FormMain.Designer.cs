@@ -968,6 +968,7 @@ namespace ManufakturzystaBeta
             this.zapiszJakoToolStripMenuItem.Enabled = false;
             this.zapiszIZamknijToolStripMenuItem.Click -= this.zapiszIZamknijToolStripMenuItem_Click;
             this.Controls.Remove(currentPerspective);
+            currentPerspective.Dispose();
             currentPerspective = null;
             SetTitle(null);
         }
