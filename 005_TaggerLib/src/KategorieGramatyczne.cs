@@ -82,11 +82,11 @@ namespace TaggerLib
         {
             string[] kategoriaGramatycznaStringTablica = kategorieGramatyczneString.Split(':');
             UInt64 ret = gc_none;
-            // Values are added, not ORed, so a repeated name like "sg:sg" gives 0x2, which reads
-            // as pl. An unknown name adds zero and is dropped without error.
+            // Values are ORed, so a repeated name like "sg:sg" still gives sg. An unknown name adds
+            // zero and is dropped without error.
             foreach (string kategoriaGramatycznaString in kategoriaGramatycznaStringTablica)
             {
-                ret += ParsujKategorieGramatyczna(kategoriaGramatycznaString);
+                ret |= ParsujKategorieGramatyczna(kategoriaGramatycznaString);
             }
             return ret;
         }

@@ -129,6 +129,7 @@ namespace TaggerLib
         /// </summary>
         public static bool operator ==(Lexem l1, Lexem l2)
         {
+            if (ReferenceEquals(l1, null) || ReferenceEquals(l2, null)) return ReferenceEquals(l1, l2);
             if (l1.baseStr == l2.baseStr && l1.tag == l2.tag)
                 return true;
             else
@@ -136,6 +137,7 @@ namespace TaggerLib
         }
         public static bool operator !=(Lexem l1, Lexem l2)
         {
+            if (ReferenceEquals(l1, null) || ReferenceEquals(l2, null)) return !ReferenceEquals(l1, l2);
             if (l1.baseStr != l2.baseStr || l1.tag != l2.tag)
                 return true;
             else
@@ -152,14 +154,16 @@ namespace TaggerLib
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (baseStr == null ? 0 : baseStr.GetHashCode()) ^ ((object)tag == null ? 0 : tag.GetHashCode());
         }
         #endregion
 
         #region Members of IComparer
         public int Compare(Lexem x, Lexem y)
         {
-            return x.Base.CompareTo(y.Base) + x.Tag.KategoriaGramatyczna.CompareTo(y.Tag.KategoriaGramatyczna) + x.Tag.KlasaFleksyjna.CompareTo(y.Tag.KlasaFleksyjna);
+            int result = x.Base.CompareTo(y.Base);
+            if (result == 0) result = x.Tag.KategoriaGramatyczna.CompareTo(y.Tag.KategoriaGramatyczna);
+            return result != 0 ? result : x.Tag.KlasaFleksyjna.CompareTo(y.Tag.KlasaFleksyjna);
         }
         #endregion
     }

@@ -129,7 +129,7 @@ namespace TaggerLib
         }
         public override int GetHashCode()
         {            
-            return base.GetHashCode();
+            return klasaFleksyjna.GetHashCode() ^ kategoriaGramatyczna.GetHashCode();
         }
         /// <summary>
         /// Zwraca tekstową reprezentację etykiet

@@ -56,12 +56,15 @@ namespace TaggerLib
 
         public static bool operator ==(Value v1, Value v2)
         {
+            // Two string values compare by their text, as their halves are both 0.
+            if (v1.IsString && v2.IsString) return ((StringValue)v1).Value == ((StringValue)v2).Value;
             if ((v1.first == v2.first) && (v1.second == v2.second)) return true;
             else return false;
         }
 
         public static bool operator !=(Value v1, Value v2)
         {
+            if (v1.IsString && v2.IsString) return ((StringValue)v1).Value != ((StringValue)v2).Value;
             if ((v1.first != v2.first) || (v1.second != v2.second)) return true;
             else return false;
         }

@@ -166,8 +166,46 @@ namespace ManufakturzystaBeta.Tests
             Assert.Contains("Frame = Rezerwacja\nFrameElements = kiedy", schema.Replace("\r", ""));
             Assert.Contains("kiedy", LunaFileFramesSchema.Frames["Rezerwacja"]);
             Assert.True(Annotation.Exists("kiedy", "Rezerwacja", LunaProject.LUNA_SCHEMA_FRAMES));
+
+            File.Delete(Path.Combine(dir, "frame_fe.txt"));
+            Directory.CreateDirectory(Path.Combine(dir, "frame_fe.txt"));
+            Helpers.OnDialog(f => { f.Controls.OfType<TextBox>().Single().Text = "Powrot"; f.DialogResult = DialogResult.OK; });
+            Assert.ThrowsAny<Exception>(() => Helpers.ClickMenu(tool, "[Ramy]", "Dodaj nową ramę ..."));
             project.Close();
         }
+        [Fact]
+        public void ChunkMainFollowsADeletedFirstWordAndAnUnnumberedMainIsSavedOnce()
+        {
+            string dir = Helpers.DataDir("luna");
+            LunaProject project;
+            LunaPerspective per = Helpers.OpenLuna(dir, out project);
+            Helpers.SelectTokens(per.AnnotatorTool, 0, 0);
+            Helpers.ClickMenu(per.AnnotatorTool, "Usuń", "słowo/a");
+            Assert.Equal("word_1", Helpers.Use(per.AnnotatorTool, "NP").AttributeValueSets[0].First(kv => kv.Key.Name == "main").Value);
+
+            Helpers.SelectAnnotation(per.AnnotatorTool, Helpers.Use(per.AnnotatorTool, "VP"));
+            ComboBox box = Helpers.All<AnnotatorTool.AnnotationAttributesEditor.AttributePicker>(per).Single(p => p.InitialAttribute.Name == "main").Controls.OfType<ComboBox>().Single();
+            box.Text = "word_x";
+            Helpers.Key(box, Keys.Return);
+            Helpers.Save(per, project);
+            string chunks = File.ReadAllText(Path.Combine(dir, "dlg_chunks.xml"));
+            Assert.Contains("main=\"word_1\"", chunks);
+            Assert.Contains("main=\"word_x\"", chunks);
+        }
+
+        [Fact]
+        public void FrameElementOnAWordWithNoConceptIsSavedWithItsOwnSpan()
+        {
+            string dir = Helpers.DataDir("luna");
+            string frames = Path.Combine(dir, "dlg_frames.xml");
+            File.WriteAllText(frames, File.ReadAllText(frames).Replace("span=\"word_6\" concept_id=\"2\"", "span=\"word_5\" concept_id=\"\""));
+            LunaProject project;
+            LunaPerspective per = Helpers.OpenLuna(dir, out project);
+            Helpers.Save(per, project);
+
+            Assert.Contains("span=\"word_5\" concept_id=\"\"", File.ReadAllText(frames));
+        }
+
         [Fact]
         public void FrameHeadEditedBesideTheGridIsSavedToTheFramesFile()
         {

@@ -91,6 +91,30 @@ namespace ManufakturzystaBeta.Tests
         }
 
         [Fact]
+        public void InAndIntersectionCompareStringsByTextAndBitsAsSets()
+        {
+            Sentence s = AlaMaKota();
+            System.Func<Value, Operator> c = v => new ConstOperator(v);
+            Assert.False(new InPW(new List<Operator> { c(new StringValue("Ala")) }, new List<Operator> { c(new StringValue("kot")) }).Sprawdź(s));
+            Assert.True(new InPW(new List<Operator> { c(new Value(KlasyFleksyjne.cf_subst, 0)) }, new List<Operator> { c(new Value(KlasyFleksyjne.cf_subst | KlasyFleksyjne.cf_fin, 0)) }).Sprawdź(s));
+            Assert.False(new InPW(new List<Operator> { c(new Value(KlasyFleksyjne.cf_subst, 1)) }, new List<Operator> { c(new Value(KlasyFleksyjne.cf_subst, 2)) }).Sprawdź(s));
+            Assert.False(new InPW(new List<Operator> { c(new StringValue("Ala")), c(new StringValue("ma")) }, new List<Operator> { c(new StringValue("Ala")), c(new StringValue("kot")) }).Sprawdź(s));
+            Assert.False(new IntersecPW(new List<Operator> { c(new StringValue("Ala")), c(new StringValue("ma")) }, new List<Operator> { c(new StringValue("kot")), c(new StringValue("pies")) }).Sprawdź(s));
+        }
+
+        [Fact]
+        public void EqualLexemsAndTagsHashAlikeAndSortByBaseFirst()
+        {
+            Assert.Contains(new Tag("subst:sg:nom"), new HashSet<Tag> { new Tag("subst:sg:nom") });
+            Assert.Contains(new Lexem("kot", "subst:sg:nom"), new HashSet<Lexem> { new Lexem("kot", "subst:sg:nom") });
+            Lexem none = null;
+            Assert.True(none == null);
+            Assert.True(new Lexem("kot", "subst:sg:nom") != none);
+            Lexem a = new Lexem("a", "subst:pl:nom");
+            Assert.True(a.Compare(a, new Lexem("b", "subst:sg")) < 0);
+        }
+
+        [Fact]
         public void DictionariesCountReadingsAndKeepWordNumbers()
         {
             string file = Path.GetTempFileName();

@@ -156,6 +156,7 @@ namespace LibLuna.Files
                             main = main - 1;
                             attributes.Remove("main");
                         }
+                        else main = -1;
                     }
                     LunaChunk chunk = new LunaChunk(idCounter++, u.From, u.To, main, u.Annotation.Name, attributes);
                     newChunks.Add(chunk.Id, chunk);

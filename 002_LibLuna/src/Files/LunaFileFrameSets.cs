@@ -325,8 +325,9 @@ namespace LibLuna.Files
                     foreach (LunaFrameSetElement item2 in item1.Value.Elements)
                     {
                         // The element's span is recomputed from its concept ids, not from its
-                        // stored From/To, so it follows the concepts file.
-                        string span = ConceptToWordSpan(item2.ConceptId, lunaConcepts);
+                        // stored From/To, so it follows the concepts file. An element with no
+                        // concept keeps its own From/To.
+                        string span = item2.ConceptId.Length > 0 ? ConceptToWordSpan(item2.ConceptId, lunaConcepts) : "word_" + (item2.From + 1) + ((item2.From != item2.To) ? "..word_" + (item2.To + 1) : "");
 
                         xmlw.WriteStartElement("Frame");
                         xmlw.WriteAttributeString("fe", (item2.Fe + 1).ToString());

@@ -79,14 +79,7 @@ namespace LibLuna.Files
                 lines.Add("FrameElements = " + string.Join(", ", frame.Value.ToArray()));
             }
 
-            // Write failures are swallowed, so the caller gets no sign that the save was lost.
-            try
-            {
-                File.WriteAllLines(filename, lines.ToArray(), Encoding.UTF8);
-            }
-            catch
-            {
-            }
+            File.WriteAllLines(filename, lines.ToArray(), Encoding.UTF8);
         }
     }
 }

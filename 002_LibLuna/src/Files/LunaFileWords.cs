@@ -55,9 +55,10 @@ namespace LibLuna.Files
                 xmlr.Read();
                 do
                 {
-					// Whitespace and end tags have an empty local name, so they are skipped rather
-					// than rejected.
+					// Whitespace has an empty local name, so it is skipped rather than rejected. The
+					// closing words tag ends a list with no words.
 					if( xmlr.LocalName == null || xmlr.LocalName.Equals("") ) continue;
+					if( xmlr.LocalName.Equals("words") ) break;
 				
                     if (!xmlr.LocalName.Equals("w") && !xmlr.LocalName.Equals("word"))
                     {

@@ -38,7 +38,7 @@ namespace LibLuna.Project
 
         
         // attvalue index to annotation use
-        private Dictionary<int, AnnotationUse> attValue_to_annotationUse = null;
+        private Dictionary<int, AnnotationUse> attValue_to_annotationUse = new Dictionary<int, AnnotationUse>();
 		
 		//plik Luna Chunks
 		private LunaFileChunks lunaChunks = null;
@@ -414,7 +414,8 @@ namespace LibLuna.Project
                     {
                         // If the whole deleted range lies before the main word, the label drops by
                         // the range length. Example: "word_8" with indexes 2..4 deleted becomes
-                        // "word_5".
+                        // "word_5". A deleted main word gives way to the word before the range
+                        // (label start_index), or to the chunk's first word when that is outside it.
                         if (end_index < value - 1)
                         {
                             value -= end_index - start_index + 1;
@@ -422,7 +423,7 @@ namespace LibLuna.Project
                         }
                         else if (start_index <= value - 1 && end_index >= value - 1)
                         {
-                            annUse.AttributeValueSets[0][enumerator.Current.Key] = ("word_" + start_index);
+                            annUse.AttributeValueSets[0][enumerator.Current.Key] = ("word_" + Math.Max(start_index, annUse.From + 1));
                         }
                     }
                 }

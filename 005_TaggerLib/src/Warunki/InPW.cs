@@ -28,11 +28,11 @@ namespace TaggerLib.Warunki
             {
                 // Casts the right value to string without checking, so a string on the left with a
                 // non-string on the right would throw.
-                if (values1[0].IsString && ((StringValue)values1[0]).Value == ((StringValue)values2[0]).Value)
-                    return true;
+                if (values1[0].IsString)
+                    return ((StringValue)values1[0]).Value == ((StringValue)values2[0]).Value;
                 else // first - fexClass, second - Category
-                    if (((values1[0].First & values2[0].First) == values1[0].First ||
-                    (values1[0].Second & values2[0].Second) != values1[0].Second)) return true;
+                    if (((values1[0].First & values2[0].First) == values1[0].First &&
+                    (values1[0].Second & values2[0].Second) == values1[0].Second)) return true;
                 return false;
             }
             // Uses Value ==, so with an empty left list the result is true.
