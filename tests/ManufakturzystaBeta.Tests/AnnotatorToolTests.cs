@@ -204,6 +204,20 @@ namespace ManufakturzystaBeta.Tests
         }
 
         [Fact]
+        public void WordsMergedInsideAnAnnotationOrDeletedPastItsEndLeaveItTheRest()
+        {
+            LunaPerspective per;
+            AnnotatorTool.AnnotatorTool tool = Open(out per);
+            Helpers.SelectTokens(tool, 3, 4);
+            Helpers.ClickMenu(tool, "Połącz");
+            Assert.Equal(4, Helpers.Use(tool, "Podroz").To);
+
+            Helpers.SelectTokens(tool, 4, 5);
+            Helpers.ClickMenu(tool, "Usuń", "słowo/a");
+            Assert.Equal(3, Helpers.Use(tool, "Podroz").To);
+        }
+
+        [Fact]
         public void AttributesEditorChangesValuesAndTypeAndReportsBoth()
         {
             LunaPerspective per;

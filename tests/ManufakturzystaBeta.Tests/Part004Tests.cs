@@ -28,6 +28,9 @@ namespace ManufakturzystaBeta.Tests
 
             rtf.ColorTextUsingRegex("<orth>(?<orth>.+?)</orth>", 1, "orth");
             Assert.Contains(@"<orth>\cf1 \u380?\u243?\u322?w\cf0 </orth>", rtf.RTFText);
+
+            rtf.Text = "C:\\a {b}\nAla";
+            Assert.Contains(@"C:\\a \{b\}\par Ala", rtf.RTFText);
         }
 
         [Fact]
@@ -74,6 +77,26 @@ namespace ManufakturzystaBeta.Tests
 
             Assert.True(aborted);
             Assert.False(finished);
+
+            StreamReader closed = new StreamReader(WriteCorpus(1));
+            closed.Close();
+            JobLoadSentences load = new JobLoadSentences();
+            load.sentencer = new Sentencer(new TaggedTextReader(closed));
+            load.zdania = new List<Sentence>();
+            load.panel = new ManufakturzystaPanel();
+            form = new ThreadForm();
+            form.Job = load;
+            aborted = false;
+            form.JobFinished += delegate { finished = true; };
+            form.JobAborted += delegate { aborted = true; };
+            string shown = null;
+            Helpers.OnDialog(box => { shown = Helpers.MessageText(box); box.Close(); });
+
+            form.ShowDialog();
+
+            Assert.NotNull(shown);
+            Assert.True(aborted);
+            Assert.False(finished);
         }
 
         [Fact]
@@ -81,6 +104,8 @@ namespace ManufakturzystaBeta.Tests
         {
             Annotation.Clear();
             Annotation np = Annotation.GetAnnotationByName("NP");
+            Manufakturzysta.Annotations.Attribute time = new Manufakturzysta.Annotations.Attribute("czas", "string");
+            np.Attributes.Add(time);
             string file = Path.GetTempFileName();
             AnnotationFile saved = new AnnotationFile("korpus.xml", file, new List<string> { "schemat.xml" });
             foreach (int length in new[] { 3, 2 })
@@ -88,6 +113,7 @@ namespace ManufakturzystaBeta.Tests
                 AnnotationUseSentence sentence = new AnnotationUseSentence();
                 sentence.Length = length;
                 sentence.AnnotationUses.Add(new AnnotationUse(np, 0, length - 1));
+                sentence.AnnotationUses[0].AttributeValueSets.Add(new Dictionary<Manufakturzysta.Annotations.Attribute, string> { { time, "12:30:00" } });
                 saved.AnnotationUseSentences.Add(sentence);
             }
             saved.AnnotationUses.Add(new AnnotationUse(np, 1, 4));
@@ -99,6 +125,7 @@ namespace ManufakturzystaBeta.Tests
             Assert.Equal(new[] { "schemat.xml" }, loaded.SchemaFileNames);
             Assert.Equal(new[] { 3, 2 }, loaded.AnnotationUseSentences.Select(s => s.Length));
             Assert.Equal(1, loaded.AnnotationUseSentences[1].AnnotationUses.Single().To);
+            Assert.Equal("12:30:00", loaded.AnnotationUseSentences[0].AnnotationUses[0].AttributeValueSets[0][time]);
             Assert.True(loaded.ExistsAnnotationUseInDocument(new AnnotationUse(np, 1, 4)));
         }
 
@@ -114,6 +141,23 @@ namespace ManufakturzystaBeta.Tests
             Assert.Equal(1, np.Level);
             Assert.Equal("main", np.Attributes.Single().Name);
             Assert.Equal("value", Annotation.GroupCommonAttributes["attvalue"].Single().Name);
+        }
+
+        [Fact]
+        public void SchemaCommentsAreSkippedEveryAttributeIsFoundAndNameOnlyAnnotationsKeepGroupLookupsWorking()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "<annotations><!-- g --><group name=\"g\" level=\"2\"><common-attributes><!-- a --><attribute name=\"z\" type=\"string\"/><attribute name=\"a\" type=\"string\"/></common-attributes>"
+                + "<annotations><!-- n --><annotation name=\"A\" priority=\"1\"><attribute name=\"b\" type=\"string\"><!-- d --><default>x</default></attribute></annotation></annotations></group></annotations>");
+            Annotation.Clear();
+            Annotation a = Annotation.LoadAnnotationsFile(file, false).Single();
+
+            Assert.Equal(new[] { "x" }, a.Attributes.Single(t => t.Name == "b").Defaults);
+            Assert.True(Annotation.HasAttribute("A", "a"));
+            Annotation.GetAnnotationByName("Nowa");
+            Assert.Equal(0, Annotation.GetAnnotationByName("B", "h", "[Anotacje]").Level);
+            Assert.Equal("inny", Annotation.GetAnnotationByName("A", "g", "inny").Schema);
+            Annotation.Clear();
         }
 
         [Fact]
@@ -191,6 +235,15 @@ namespace ManufakturzystaBeta.Tests
             close.reader = reader2;
             close.Job();
             Assert.False(File.Exists(file + ".tmp"));
+
+            ManufakturzystaPanel single = new ManufakturzystaPanel();
+            load = new JobLoadSentences();
+            load.sentencer = new Sentencer(new TaggedTextReader(new StreamReader(WriteCorpus(1))));
+            load.zdania = single.Sentences;
+            load.TokensLimit = 1;
+            load.panel = single;
+            load.Job();
+            Assert.Equal(new[] { "Ala0." }, single.Sentences.Select(s => s.ToString()));
         }
 
         [Fact]

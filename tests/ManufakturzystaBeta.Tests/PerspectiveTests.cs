@@ -210,6 +210,7 @@ namespace ManufakturzystaBeta.Tests
             Assert.Equal("Zakres 0-8", range);
             Assert.Equal("Niepoprawny indeks", refused);
             Assert.Equal(1, Helpers.All<ListBox>(form.Controls.OfType<PerspectiveMorph>().Single()).Single().SelectedIndex);
+            Assert.Equal(1, form.Controls.OfType<PerspectiveMorph>().Single().Panel.SelectedSentence);
             form.Close();
         }
 

@@ -291,12 +291,12 @@ namespace Manufakturzysta
         }
 
         /// <summary>
-        /// Clears only the list. AttributesDictionary and GroupCommonAttributes keep their entries,
-        /// so reloading the same names throws at their Add calls.
+        /// Clears the list, AttributesDictionary and GroupCommonAttributes, so the same files can be
+        /// loaded again.
         /// </summary>
         public static void LoadAnnotationsFiles(List<string> fileNames)
         {
-            Annotations.Clear();
+            Clear();
             for (int i = 0; i < fileNames.Count; i++)
                 LoadAnnotationsFile(fileNames[i]);
         }
@@ -323,10 +323,11 @@ namespace Manufakturzysta
             doc.Load(fileName);
             XmlElement root = doc["annotations"];
 
-            // Every child of the root must be an element; a comment or text node has null
-            // Attributes and throws. The file also needs an <annotations> root, or root is null.
+            // Comments and other non-element nodes are skipped. The file needs an <annotations>
+            // root, or root is null.
             foreach (XmlNode nod in root.ChildNodes)
             {
+                if (nod.NodeType != XmlNodeType.Element) continue;
                 string groupName = null;
                 if (nod.Attributes["name"] != null)
                     groupName = nod.Attributes["name"].Value;
@@ -341,6 +342,7 @@ namespace Manufakturzysta
                 {
                     foreach (XmlNode auod in nod["common-attributes"].ChildNodes)
                     {
+                        if (auod.NodeType != XmlNodeType.Element) continue;
                         string name = auod.Attributes["name"].Value;
                         string type = auod.Attributes["type"].Value;
                         Attribute attr = new Attribute(name, type);
@@ -358,6 +360,7 @@ namespace Manufakturzysta
                 {
                     foreach (XmlNode auod in nod["annotations"].ChildNodes)
                     {
+                        if (auod.NodeType != XmlNodeType.Element) continue;
                         // With the prefix, a file "pos.xml" and an annotation "N" give the name
                         // "pos::N". A missing or non-numeric priority throws.
                         Annotation att = new Annotation(prefix + auod.Attributes["name"].Value, Int32.Parse(auod.Attributes["priority"].Value));
@@ -417,6 +420,7 @@ namespace Manufakturzysta
 
                                 foreach (XmlNode defNode in aaod.ChildNodes)
                                 {
+                                    if (defNode.NodeType != XmlNodeType.Element) continue;
                                     String defaultValue = defNode.InnerText;
                                     attr.Defaults.Add(defaultValue);
                                 }
@@ -458,9 +462,9 @@ namespace Manufakturzysta
 
             while (i < Annotations.Count && match == null)
             {
-                // Group and Schema are dereferenced on every entry checked before a match, so an
-                // entry with a null Group throws here.
-                if (Annotations[i].Name == annotationName && Annotations[i].Group.Equals(groupName) && Annotations[i].Schema.Equals(schemaName))
+                // Schema is dereferenced on every entry checked before a match; a null Group
+                // simply does not match.
+                if (Annotations[i].Name == annotationName && string.Equals(Annotations[i].Group, groupName) && Annotations[i].Schema.Equals(schemaName))
                     match = Annotations[i];
                 ++i;
             }
@@ -495,7 +499,7 @@ namespace Manufakturzysta
 
             while (i < Annotations.Count && match == null)
             {
-                if (Annotations[i].Name == annotationName && Annotations[i].Group.Equals(groupName) && Annotations[i].Schema.Equals(schemaName))
+                if (Annotations[i].Name == annotationName && string.Equals(Annotations[i].Group, groupName) && Annotations[i].Schema.Equals(schemaName))
                     match = Annotations[i];
                 ++i;
             }
@@ -513,9 +517,8 @@ namespace Manufakturzysta
                     // The group's common attributes are added by reference here, unlike during
                     // file loading, so defaults added to them are shared across the group.
                     match.Attributes.AddRange(groupCommonAttributes[groupName]);
-                    // Throws ArgumentException when the name is already a key, e.g. the same name
-                    // created earlier under another group or schema.
-                    attributesDictionary.Add(annotationName, groupCommonAttributes[groupName]);
+                    // A name already known under another group or schema is mapped to this group.
+                    attributesDictionary[annotationName] = groupCommonAttributes[groupName];
                 }
                 Annotations.Add(match);
             }
@@ -532,7 +535,7 @@ namespace Manufakturzysta
 
             while (i < Annotations.Count && match == null)
             {
-                if (Annotations[i].Name == annotationName && Annotations[i].Group.Equals(groupName))
+                if (Annotations[i].Name == annotationName && string.Equals(Annotations[i].Group, groupName))
                     match = Annotations[i];
                 ++i;
             }
@@ -545,7 +548,7 @@ namespace Manufakturzysta
                 if (groupCommonAttributes.ContainsKey(groupName))
                 {
                     match.Attributes.AddRange(groupCommonAttributes[groupName]);
-                    attributesDictionary.Add(annotationName, groupCommonAttributes[groupName]);
+                    attributesDictionary[annotationName] = groupCommonAttributes[groupName];
                 }
                 Annotations.Add(match);
             }
@@ -580,9 +583,8 @@ namespace Manufakturzysta
         public static int GetAnnotationGroupLevel(string groupName)
         {
             int i = 0;
-            // The first annotation in the group decides the level. An entry with a null Group
-            // throws.
-            while (i < annotations.Count && !annotations[i].Group.Equals(groupName))
+            // The first annotation in the group decides the level.
+            while (i < annotations.Count && !string.Equals(annotations[i].Group, groupName))
                 ++i;
             if (i < annotations.Count)
                 return annotations[i].Level;
@@ -592,14 +594,10 @@ namespace Manufakturzysta
 
         #region Annotation-Attribute handling methods
 
-        /// <summary>
-        /// BinarySearch assumes the list is sorted with AttributeCompareByName; on an unsorted list
-        /// the result is not meaningful.
-        /// </summary>
         public static bool HasAttribute(string annotationName, string attributeName)
         {
             if (AttributesDictionary.ContainsKey(annotationName))
-                if (AttributesDictionary[annotationName].BinarySearch(new Attribute(attributeName, null), new AttributeCompareByName()) >= 0)
+                if (Attribute.findByName(attributeName, AttributesDictionary[annotationName]) != null)
                     return true;
             return false;
         }
@@ -608,7 +606,7 @@ namespace Manufakturzysta
         {
             List<Annotation> ret = new List<Annotation>();
             foreach (Annotation a in Annotations)
-                if (a.Schema.Equals(schema) && a.Group.Equals(group))
+                if (a.Schema.Equals(schema) && string.Equals(a.Group, group))
                     ret.Add(a);
             return ret;
         }

@@ -140,8 +140,7 @@ namespace Manufakturzysta
 					updated = true;
 				}
 				else if (start_index <= To && end_index > To) {	// ann contains part of deletion
-					len = start_index - From;					
-					To -= len;
+					To = start_index - 1;
 					updated = true;
 				}
 			}
@@ -166,7 +165,7 @@ namespace Manufakturzysta
 			}
 			else if (From < start_index && To > end_index) {
 				// ann contains entire words that were merged
-				To = start_index;
+				To -= (end_index - start_index);
 			}
 			else if (From <= end_index && To > end_index) {
 				From = start_index;
@@ -291,8 +290,8 @@ namespace Manufakturzysta
 				do 
 				{
 					string attribute_value = tmp_reader.ReadString();
-					string[] s = attribute_value.Split(':');
-					int index = Annotation.Attributes.BinarySearch(new Manufakturzysta.Annotations.Attribute(s[0], null), new Annotations.AttributeCompareByName());
+					string[] s = attribute_value.Split(new char[] { ':' }, 2);
+					int index = Annotation.Attributes.FindIndex(delegate(Annotations.Attribute a) { return a.Name == s[0]; });
 					if (index >= 0)
 						av.Add(Annotation.Attributes[index], s[1]);
 					else

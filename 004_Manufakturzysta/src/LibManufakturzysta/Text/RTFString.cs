@@ -31,9 +31,9 @@ namespace LibManufakturzysta.Text
         /// <returns></returns>
         string ConvertToRtfFormat(string text)
         {
-            // LF to \par
-
-            text = text.Replace("\n", @"\par");
+            // Backslashes and braces are escaped, then LF becomes \par with its delimiting space.
+            text = text.Replace(@"\", @"\\").Replace("{", @"\{").Replace("}", @"\}");
+            text = text.Replace("\n", @"\par ");
             
 
             // Both the UTF-8 and the ASCII forms of Polish letters are rewritten into RTF escapes,

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 
@@ -110,11 +111,25 @@ namespace LibManufakturzysta.Tools
 
 			project.AnnotationFileNames = temp;
 		}
+		/// <summary>
+		/// Lets a project file hold only the types that SerializeProject writes.
+		/// </summary>
+		class ProjectBinder : SerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				foreach (Type type in new Type[] { typeof(MnfProject), typeof(DefaultFormType), typeof(List<string>), typeof(Dictionary<string, List<string>>), typeof(KeyValuePair<string, List<string>>), typeof(KeyValuePair<string, List<string>>[]), EqualityComparer<string>.Default.GetType() })
+					if (type.FullName == typeName)
+						return type;
+				throw new SerializationException("Niedozwolony typ w pliku projektu: " + typeName);
+			}
+		}
 		static public MnfProject DeserializeProject(string fileName)	//deserializacja klasy projektu z podanego pliku
 		{
 			StreamReader sr = new StreamReader(fileName);
 			MnfProject project = new MnfProject();
 			BinaryFormatter serializer = new BinaryFormatter();
+			serializer.Binder = new ProjectBinder();
 
 			project = (MnfProject)serializer.Deserialize(sr.BaseStream);
 			sr.Close();

@@ -43,8 +43,12 @@ namespace Manufakturzysta.SentenceTokenLinks
       set
       {
         base.Font = value;
-        // The underlined font used for the selection is kept in step with the display font.
+        // The underlined font used for the selection and the row height are kept in step with the
+        // display font, and the rows are laid out again.
         fontSelected = new Font(value, FontStyle.Underline);
+        using(Graphics g = panel1.CreateGraphics())
+          rowHeight = (float)Math.Ceiling(g.MeasureString("pd", value).Height + 1);
+        rows = null;
       }
     }
 
@@ -59,7 +63,13 @@ namespace Manufakturzysta.SentenceTokenLinks
       }
       set
       {
+        // The rows, hover and selection of the old sentences are dropped, as a change of
+        // CurrentSentenceIndex does.
         sentences = value;
+        hoverLink = null;
+        selectedToken = null;
+        rows = null;
+        Refresh();
       }
     }
 
@@ -113,13 +123,16 @@ namespace Manufakturzysta.SentenceTokenLinks
         // normal before the new one is underlined.
         if(newSelectedTokenLink != selectedToken)
         {
-          if(selectedToken != null)
-            selectedToken.RenderNormal(panel1.CreateGraphics(), Font);
+          using(Graphics g = panel1.CreateGraphics())
+          {
+            if(selectedToken != null)
+              selectedToken.RenderNormal(g, Font);
 
-          selectedToken = newSelectedTokenLink;
+            selectedToken = newSelectedTokenLink;
 
-          if(selectedToken != null)
-            selectedToken.RenderSelected(panel1.CreateGraphics(), fontSelected);
+            if(selectedToken != null)
+              selectedToken.RenderSelected(g, fontSelected);
+          }
         }
       }
     }

@@ -18,7 +18,7 @@ namespace Manufakturzysta.Threads
         protected void NotifyChange(string status)
         {    
             if (Commands != null)
-                Commands.Enqueue("STATUS##" + status);
+                lock (Commands) Commands.Enqueue("STATUS##" + status);
         }
 
         // Funkcja odpowiedzialna za rozpoczęcie wątku
@@ -34,7 +34,7 @@ namespace Manufakturzysta.Threads
             Job();
             // If Job throws, "FINISH" is never queued. Commands must be set before Run, or this
             // line throws.
-            Commands.Enqueue("FINISH");
+            lock (Commands) Commands.Enqueue("FINISH");
         }
     }
 }

@@ -40,10 +40,11 @@ namespace Manufakturzysta.Threads
 
                 int sentences = 0;
                 // A sentence is added only if it keeps the batch strictly below TokensLimit; zero
-                // means no limit. The first sentence that would cross the limit is kept in
-                // bufferedSentence for the next batch.
+                // means no limit. The first sentence of a batch is always added, however long. The
+                // first sentence that would cross the limit is kept in bufferedSentence for the
+                // next batch.
                 while (sen != null &&
-                    (this.TokensLimit == 0 || (tokensAlreadyRead + sen.Rozmiar) < this.TokensLimit))
+                    (this.TokensLimit == 0 || sentences == 0 || (tokensAlreadyRead + sen.Rozmiar) < this.TokensLimit))
                 {
                     sentences++;
                     tokensAlreadyRead += sen.Rozmiar;
@@ -51,7 +52,7 @@ namespace Manufakturzysta.Threads
                     if (sentences % 10 == 0)
                     {
                         this.NotifyChange("Wczytano zdań: " + sentences);
-                        base.Commands.Enqueue("PROGRESS##" + sentences);
+                        lock (base.Commands) base.Commands.Enqueue("PROGRESS##" + sentences);
                     }
                     panel.DodajZdanie(sen);
                     sen = sentencer.GetSentence();
@@ -59,7 +60,11 @@ namespace Manufakturzysta.Threads
 
                 this.bufferedSentence = sen;
             }
-            catch { }
+            catch (System.Exception e)
+            {
+                // The form shows the error and counts the job as aborted.
+                lock (base.Commands) base.Commands.Enqueue("ERROR##" + e.Message);
+            }
         }
 
     }

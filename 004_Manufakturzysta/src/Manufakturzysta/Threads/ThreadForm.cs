@@ -94,7 +94,7 @@ namespace Manufakturzysta.Threads
         /// <param name="status"></param>
         public void SetStatus(string status)
         {
-            commands.Enqueue("STATUS##" + status);
+            lock (commands) commands.Enqueue("STATUS##" + status);
         }
 
         /// <summary>
@@ -111,7 +111,8 @@ namespace Manufakturzysta.Threads
             {
                 // The split makes at most two parts, so a status text that contains "##" stays
                 // whole. Commands not named below are dropped without effect.
-                string[] command = commands.Dequeue().Split(new string[]{"##"}, 2, System.StringSplitOptions.None);
+                string[] command;
+                lock (commands) command = commands.Dequeue().Split(new string[]{"##"}, 2, System.StringSplitOptions.None);
 
                 switch(command[0])
                 {
@@ -146,6 +147,13 @@ namespace Manufakturzysta.Threads
                         Close();
 
                         break;
+                    /// Job failed: the error is shown and closing the form with the job still
+                    /// registered raises JobAborted
+                    case "ERROR":
+                        timer.Enabled = false;
+                        MessageBox.Show(command[1], Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        Close();
+                        return;
                     /// Job wants to set progress
                     case "PROGRESS":
                         int progress = 0;

@@ -156,6 +156,7 @@ namespace Manufakturzysta.UserInterface
 
 		private void listBox_SelectedIndexChanged(object sender, EventArgs e)
 		{
+			selectedSentence = listBox.SelectedIndex;
 			if (OnSentenceSelected != null)
 				OnSentenceSelected(listBox.SelectedIndex);
 		}
