@@ -345,9 +345,9 @@ namespace AnnotatorTool {
                         cuser = sentenceMargin;
                 }
                 if(!(i - 1 < 0)) {
-                    // cuser is 0 only just after a wrap, so the previous token is the last in its
-                    // row and its next-in-row link is cut.
-                    if(cuser == 0) agTokens[i - 1].anTokenNextInRow = null;
+                    // The row is empty only just after a wrap, so the previous token is the last in
+                    // its row and its next-in-row link is cut.
+                    if(row.agTokens.Count == 0) agTokens[i - 1].anTokenNextInRow = null;
                     else agTokens[i - 1].anTokenNextInRow = agTokens[i];
                 }
                 cuser += agTokens[i].width;
@@ -398,6 +398,7 @@ namespace AnnotatorTool {
         }
 
         internal void Paint() {
+            if(bitmap != null) bitmap.Dispose();
             bitmap = new Bitmap(panel.Width,panel.Height);
             Graphics g = Graphics.FromImage(bitmap);
             g.FillRectangle(Brushes.White,0,0,panel.Width,panel.Height);
@@ -412,10 +413,11 @@ namespace AnnotatorTool {
             vLimitBottom = vLimitTop + ((UserControl)panel.Parent).Height;
             while(drawLine < dgRows.Count && dgRows[drawLine].Bottom < vLimitTop) drawLine++;
             while(drawLine < dgRows.Count && dgRows[drawLine].Top < vLimitBottom) dgRows[drawLine++].Render(g);
+            g.Dispose();
 
             // Selection and hover are drawn after the bitmap is copied, directly on the panel, so
             // they sit above the cached image.
-            panel.CreateGraphics().DrawImage(bitmap,0,0);
+            using(Graphics pg = panel.CreateGraphics()) pg.DrawImage(bitmap,0,0);
             PaintSelections();
         }
 

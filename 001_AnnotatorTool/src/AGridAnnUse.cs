@@ -114,6 +114,7 @@ namespace AnnotatorTool
                 // the following grid row, and currentRow_dg only steps at those boundaries.
                 current++;
             }
+            g.Dispose();
         }
 
         public void Render()
@@ -208,6 +209,7 @@ namespace AnnotatorTool
                 }
                 current++;
             }
+            g.Dispose();
         }
 
         public void DrawAnnotationName(Brush fontBrush, float x, float y, float width, float height, Graphics g)

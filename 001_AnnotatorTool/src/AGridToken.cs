@@ -55,10 +55,9 @@ namespace AnnotatorTool
             {
                 if (token == null)
                     return null;
-                // Token.Id appears to be zero-based, since the label below shows Id + 1. Indexing
-                // agTokens by Id therefore gives the token after this one, and null for the last
-                // token.
-                return (token.Id < grid.agTokens.Count ? grid.agTokens[token.Id] : null);
+                // Token.Id is zero-based, since the label below shows Id + 1, so the token after
+                // this one sits at Id + 1, and the last token has none.
+                return (token.Id + 1 < grid.agTokens.Count ? grid.agTokens[token.Id + 1] : null);
             }
         }
         public AGridToken anTokenNextInSentence

@@ -586,7 +586,7 @@ namespace AnnotatorTool
                             agrid.Selected.Render();
                         }
                         Mode = AnnotatorToolMode.Normal;
-                        if (otherUndoActionHandler != null)
+                        if (otherUndoActionHandler != null && agrid.Selected is SGridAnnUseSeq)
                         {
                             this.otherUndoActionHandler(new AnnotationChangeHistory.ChangeReferenceAdded(agrid, ((SGridAnnUseSeq)agrid.Selected).sgAnnUseFrom.agAnnUse.annuse, ((SGridAnnUse)hitSGrid).agAnnUse.annuse));
                         }
@@ -605,7 +605,8 @@ namespace AnnotatorTool
             else if (e.Button == MouseButtons.Right && (hitSGrid != null && !hitSGrid.Type.Equals("tokens") || hitSGridVariant != null))
             {
                 menuVariant.Items.Clear();
-                agrid.Selected = new SGridAnnUseSeq((SGridAnnUse)hitSGrid, (SGridAnnUse)hitSGrid);
+                if (hitSGrid is SGridAnnUse)
+                    agrid.Selected = new SGridAnnUseSeq((SGridAnnUse)hitSGrid, (SGridAnnUse)hitSGrid);
                 if (hitSGrid != null && hitSGrid.Type.Equals("annotation"))
                 {
                     AGridAnnUse aGridAnnUse = ((SGridAnnUse)hitSGrid).agAnnUse;
@@ -1137,8 +1138,8 @@ namespace AnnotatorTool
         /// </summary>
         private void category_MouseEnter(object sender, EventArgs e)
         {
-            foreach (ToolStripMenuItem item in ((ToolStripMenuItem)((ToolStripMenuItem)sender).OwnerItem).DropDownItems)
-                item.HideDropDown();
+            foreach (ToolStripItem item in ((ToolStripMenuItem)((ToolStripMenuItem)sender).OwnerItem).DropDownItems)
+                if (item is ToolStripMenuItem) ((ToolStripMenuItem)item).HideDropDown();
 
             ((ToolStripMenuItem)sender).ShowDropDown();
         }

@@ -74,17 +74,16 @@ namespace AnnotatorTool
 
                 for (int j = 0; j < agAnnUses.Count; j++)
                 {
-                    // Only uses that cover agTokenLast are matched here, unlike the overlap test
-                    // in DGridRowPart.
+                    // Uses that overlap the part's tokens are matched, as in DGridRowPart.
                     if (agAnnUses[j].annuse.From <= agTokenLast.token.Id
-                       && agAnnUses[j].annuse.To >= agTokenLast.token.Id)
+                       && agAnnUses[j].annuse.To >= agTokenFirst.token.Id)
                     {
                         int t1 = Math.Max(agTokenFirst.token.Id, agAnnUses[j].annuse.From);
                         int t2 = Math.Min(agTokenLast.token.Id, agAnnUses[j].annuse.To);
                         float h = grid.visualAnnotationHeight;
                         float t = Top + j * h + grid.BottomMarginTokensRow;
-                        float r = grid.agTokens[t1].Right;
-                        float w = grid.agTokens[t2].Left - t;
+                        float r = grid.agTokens[t1].Left;
+                        float w = grid.agTokens[t2].Right - r;
 
                         g.FillRectangle(System.Drawing.Brushes.LightGoldenrodYellow, r, t, w, h);
                     }

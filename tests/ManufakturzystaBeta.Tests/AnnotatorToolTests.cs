@@ -30,6 +30,25 @@ namespace ManufakturzystaBeta.Tests
             Assert.Contains("Lemma:\tGdańsk", tool.Grid.Hover.GetTooltipText());
             foreach (AnnotationUse use in Helpers.Uses(tool))
                 Assert.NotNull(tool.Grid.GetGridAnnotationUse(use));
+
+            tool.Grid.visualNewLineAfterEachSentence = true;
+            tool.ResizeGrid();
+            Assert.Null(tool.Grid.agTokens[1].anTokenNextInRow);
+            Assert.Same(tool.Grid.agTokens[3], tool.Grid.agTokens[2].anTokenNextInRow);
+        }
+
+        [Fact]
+        public void RightClickOnAVariantSelectorAndHoverOnAFrameGroupOpenTheirMenus()
+        {
+            LunaPerspective per;
+            AnnotatorTool.AnnotatorTool tool = Open(out per);
+            System.Drawing.Point selector = Enumerable.Range(0, 200 * 100).Select(i => new System.Drawing.Point(i % 200, i / 200)).First(p => tool.Grid.Hit(p.X, p.Y) is SGridSelector);
+            Helpers.Mouse(tool, "MouseClick", MouseButtons.Right, selector);
+            Assert.Null(tool.Grid.Selected);
+
+            ToolStripMenuItem frames = Helpers.Item(Helpers.Field<ContextMenuStrip>(tool, "menuAnnotations").Items, "[Ramy]");
+            ToolStripMenuItem group = Helpers.Item(frames.DropDownItems, "Podroz");
+            typeof(AnnotatorTool.AnnotatorTool).GetMethod("category_MouseEnter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(tool, new object[] { group, System.EventArgs.Empty });
         }
 
         [Fact]
@@ -242,10 +261,35 @@ namespace ManufakturzystaBeta.Tests
             values.Undo();
             Assert.Equal("word_1", Helpers.Use(tool, "NP").AttributeValueSets[0].Single().Value);
 
+            Helpers.All<AttributePicker>(editor).Single().Controls.OfType<ComboBox>().Single().Text = "word_3";
             ComboBox types = Helpers.All<ComboBox>(editor).Single(c => c.Name == "cbAnnotationType");
             types.SelectedItem = types.Items.Cast<Annotation>().Single(a => a.Name == "VP");
             Assert.Equal("VP", np.Annotation.Name);
             Assert.NotNull(type);
+            Assert.Equal("word_3", np.AttributeValueSets[0].Single().Value);
+        }
+
+        [Fact]
+        public void AttributesEditorShowsItsHeaderAndButtonsForAUseWithoutRowsAndRemovesTheEditedRow()
+        {
+            LunaPerspective per;
+            AnnotatorTool.AnnotatorTool tool = Open(out per);
+            AnnotationAttributesEditor editor = new AnnotationAttributesEditor();
+            per.Controls.Add(editor);
+            AnnotationUse np = Helpers.Use(tool, "NP");
+            np.AttributeValueSets.Clear();
+            editor.AnnotationUse = np;
+            Assert.True(editor.Height >= Helpers.Field<Panel>(editor, "panelHeader").Height + Helpers.Field<Panel>(editor, "panelButtons").Height);
+
+            Button add = Helpers.All<Button>(editor).Single(b => b.Text == "Dodaj wiersz");
+            add.PerformClick();
+            add.PerformClick();
+            np.AttributeValueSets[1][np.AttributeValueSets[1].Keys.Single()] = "word_2";
+            editor.CurrentRow = 0;
+            Helpers.All<AttributePicker>(editor).Single().Controls.OfType<ComboBox>().Single().Text = "word_9";
+            Helpers.All<Button>(editor).Single(b => b.Text == "Usuń wiersz").PerformClick();
+            editor.CurrentRow = -1;
+            Assert.Equal("word_2", np.AttributeValueSets.Single().Values.Single());
         }
 
         [Fact]

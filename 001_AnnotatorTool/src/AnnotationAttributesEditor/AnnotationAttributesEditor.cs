@@ -296,6 +296,9 @@ namespace AnnotatorTool.AnnotationAttributesEditor
 			int current = CurrentRow;
 			if ((AnnotationUse != null) && (current >= 0) && (current < AnnotationUse.AttributesValueSetsCount))
 			{
+				// The edited row goes with its set; its pickers are not saved into a neighbour.
+				_currentRow = -1;
+				HideCombos();
 				AnnotationUse.RemoveAttributesSet(current);
 				// The previous row is selected after a removal: removing row 2 of 4 selects row 1,
 				// removing row 0 keeps row 0, and removing the last set leaves -1.
@@ -311,10 +314,10 @@ namespace AnnotatorTool.AnnotationAttributesEditor
 		public void SetSize()
 		{
 			int numAnnotations = (this.AnnotationUse != null)? this.AnnotationUse.AttributesValueSetsCount : 0;
-			this.panelHeader.Height = (int)(numAnnotations * rowHeight);
-			// The height counts the rows twice, once for the header panel and once for the grid,
-			// plus padding. With 3 sets and the 6px padding: 66 + 66 + 12 + 1 = 145.
-			this.Height = this.panelHeader.Height + (int)(numAnnotations * rowHeight) + ((numAnnotations > 0)? Padding.Top + Padding.Bottom + 1 : 0);
+			this.panelHeader.Height = cbAnnotationType.Height + 2;
+			// The header with the type combo, the rows, the buttons outside SingleRow mode, and
+			// padding. With 3 sets, 21px combo, buttons and the 6px padding: 23 + 66 + 32 + 13 = 134.
+			this.Height = this.panelHeader.Height + (int)(numAnnotations * rowHeight) + (SingleRow ? 0 : panelButtons.Height) + Padding.Top + Padding.Bottom + 1;
 		}
 
 		private void cb_KeyDown(object sender, KeyEventArgs e)
@@ -424,7 +427,9 @@ namespace AnnotatorTool.AnnotationAttributesEditor
 				// is recorded.
 				if ((cbAnnotationType.SelectedItem != null) && (cbAnnotationType.SelectedItem != AnnotationUse.Annotation))
 				{
-					// The old name is taken before the swap, for the undo record.
+					// Pending edits are saved to their row first. The old name is taken before the
+					// swap, for the undo record.
+					CurrentRow = -1;
 					string prev = AnnotationUse.Annotation.Name;
 					this.AnnotationUse.Annotation = (Manufakturzysta.Annotation)this.cbAnnotationType.SelectedItem;
 					if (AfterAnnotationTypeChanged != null)
@@ -483,7 +488,7 @@ namespace AnnotatorTool.AnnotationAttributesEditor
 				AnnotationUse.AttributeValueSets[iAttributesSet] = newAttributeSet;
 			}
 
-			if (AnnotationUse.AttributeValueSets.Count > 0) EditRow(0);
+			if (AnnotationUse.AttributeValueSets.Count > 0) { _currentRow = 0; EditRow(0); }
 		}
 	}
 }
