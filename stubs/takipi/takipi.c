@@ -70,7 +70,9 @@ static char *tag_text(const char *text)
 
 void TaggerStart(void) {}
 void TaggerEnd(void) {}
-char *Tag(const char *text) { return tag_text(text ? text : ""); }
+/* The library owns the text it returns and keeps it until the next call. */
+static char *last;
+char *Tag(const char *text) { free(last); return last = tag_text(text ? text : ""); }
 
 #ifdef PROGRAM
 int main(int argc, char **argv)

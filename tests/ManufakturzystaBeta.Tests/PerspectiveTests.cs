@@ -182,6 +182,7 @@ namespace ManufakturzystaBeta.Tests
             Helpers.Field<ToolStripMenuItem>(form, "gramaticToolStripMenuItem").PerformClick();
 
             Assert.Equal(new[] { "Ala ma kota." }, MorphSentences(form));
+            Assert.False(Helpers.Field<ToolStripMenuItem>(form, "zapiszJakoToolStripMenuItem").Enabled);
             form.Close();
         }
 
@@ -247,6 +248,17 @@ namespace ManufakturzystaBeta.Tests
                 Assert.Equal(check ? new[] { schema } : new string[0], project.AnnotationFileNames[Path.Combine(dir, "a.xml")]);
                 Assert.Equal(check, Helpers.Field<AnnotationsList>(per, "annotationsList1").groups.Any(g => g.name == "chunks"));
             }
+
+            project.AnnotationFileNames[Path.Combine(dir, "a.xml")].Add(schema);
+            Helpers.OnDialog(f =>
+            {
+                Helpers.All<CheckedListBox>(f).Single().SelectedIndex = 0;
+                Helpers.All<ToolStrip>(f).Single().Items.Cast<ToolStripItem>().Single(i => i.Name == "toolStripButtonRemoveSchema").PerformClick();
+                f.Close();
+            });
+            edit.Invoke(per, new object[] { null, EventArgs.Empty });
+            Assert.Empty(project.SchemaFileNames);
+            Assert.Empty(project.AnnotationFileNames[Path.Combine(dir, "a.xml")]);
         }
     }
 }

@@ -149,6 +149,9 @@ namespace ManufakturzystaBeta.Tests
             ManufakturzystaBeta.Data.Amor.AmorTag amor2 = new ManufakturzystaBeta.Data.Amor.AmorTag("adj, sg.fem");
             Assert.Equal("adj, sg.fem", amor2.ToString());
             Assert.Equal(amor2, new ManufakturzystaBeta.Data.Amor.AmorTag(amor2.ToString()));
+            Assert.Contains(new ManufakturzystaBeta.Data.Amor.AmorTag("adj, sg.fem"), new HashSet<ManufakturzystaBeta.Data.Amor.AmorTag> { amor2 });
+            foreach (string text in new[] { "subst, nom|acc.sg.masc", "adj, sg.mn1" })
+                Assert.Equal(text, new ManufakturzystaBeta.Data.Amor.AmorTag(text).ToString());
         }
     }
 }

@@ -44,7 +44,7 @@ namespace ManufakturzystaBeta.Tests
 
             RichTextBox result = Helpers.Field<RichTextBox>(form, "richTextBox");
             Assert.Contains("<orth>Żółw</orth>", result.Text);
-            Assert.Equal(FormTakipiConsole.Tag("Żółw o 8:00 śpi."), result.Text);
+            Assert.Equal(System.Runtime.InteropServices.Marshal.PtrToStringAnsi(FormTakipiConsole.Tag("Żółw o 8:00 śpi.")), result.Text);
             form.Close();
             Assert.True(form.IsDisposed);
         }

@@ -22,12 +22,12 @@ namespace ManufakturzystaBeta.Tests
             return tool;
         }
 
-        static void Mouse(AnnotatorsTool tool, string what, int index)
+        static void Mouse(AnnotatorsTool tool, string what, int index, MouseButtons button = MouseButtons.Left, float y = -1)
         {
             AnnotationGridCell cell = AnnotationGrid.tokens[index];
             Control panel = Helpers.Field<Panel>(tool, "panelGrid");
             typeof(Control).GetMethod("On" + what, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(panel, new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)(cell.x + cell.width / 2), (int)(cell.Y + cell.height / 2), 0) });
+                .Invoke(panel, new object[] { new MouseEventArgs(button, 1, (int)(cell.x + cell.width / 2), (int)(y < 0 ? cell.Y + cell.height / 2 : y), 0) });
         }
 
         [Fact]
@@ -49,6 +49,9 @@ namespace ManufakturzystaBeta.Tests
             Assert.Equal("schemat::NP", AnnotationGrid.tokens[1].annUses.Single().annotationUse.Annotation.Name);
             Mouse(tool, "MouseClick", 4);
             Assert.True(AnnotationGrid.selected.Contains(new AnnotationGridSelectionTokens(AnnotationGrid.tokens[4])));
+            Mouse(tool, "MouseDown", 5, MouseButtons.Right);
+            Mouse(tool, "MouseUp", 5, MouseButtons.Right);
+            Assert.Empty(AnnotationGrid.tokens[5].annUses);
 
             tool.SaveAnnotations(annotations);
             Start(tagged, annotations, schema);
@@ -57,6 +60,24 @@ namespace ManufakturzystaBeta.Tests
             Assert.Equal("schemat::NP", np.Annotation.Name);
             Assert.Equal(1, np.To);
             Assert.Equal("Snt", AnnotationGrid.tokens[4].annUses.Single().annotationUse.Annotation.Name);
+        }
+
+        [Fact]
+        public void TestasAnnotationGrabbedInItsMiddleMovesByThePointersSteps()
+        {
+            string dir = Helpers.DataDir("luna");
+            AnnotatorsTool tool = Start(Helpers.TaggedText(dir, "Ala ma kota."), Path.Combine(dir, "anotacje.xml"), Path.Combine(Helpers.ProgramDir, "files", "Luna.xml"));
+            Mouse(tool, "MouseDown", 0);
+            Mouse(tool, "MouseMove", 1);
+            Mouse(tool, "MouseUp", 1);
+            AnnotationGridAnnUse np = AnnotationGrid.tokens[0].annUses.Single(a => a.annotationUse.Annotation.Name != "Snt");
+            Assert.Equal(1, np.annotationUse.To);
+
+            Mouse(tool, "MouseDown", 1, MouseButtons.Left, np.parts[0].Y + np.parts[0].height / 2);
+            Mouse(tool, "MouseMove", 2);
+            Mouse(tool, "MouseUp", 2);
+            Assert.Equal(1, np.annotationUse.From);
+            Assert.Equal(2, np.annotationUse.To);
         }
 
         [Fact]

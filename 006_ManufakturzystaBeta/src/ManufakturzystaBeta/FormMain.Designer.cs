@@ -480,7 +480,8 @@ namespace ManufakturzystaBeta
                 closeToolStripMenuItem.Enabled = (value != null);
                 editToolStripMenuItem.Enabled = (value != null);
                 viewToolStripMenuItem.Enabled = (value != null);
-                zapiszJakoToolStripMenuItem.Enabled = (value != null);
+                // Save as writes a Luna document only, which a project closes.
+                zapiszJakoToolStripMenuItem.Enabled = false;
                 project = value;
             }
         }

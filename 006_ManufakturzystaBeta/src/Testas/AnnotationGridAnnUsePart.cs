@@ -36,7 +36,7 @@ namespace Testas
 
         /// <summary>
         /// annUse must be set first, through AnnotationGridAnnUse.AddAnnUsePart. A new SolidBrush
-        /// is made on every call and is not disposed.
+        /// is made on every call and disposed after drawing.
         /// </summary>
         public void Render(Graphics g)
         {
@@ -44,6 +44,7 @@ namespace Testas
 
             g.FillRectangle(sb, x, Y, width, height);
             g.DrawRectangle(Pens.LightGray, x, Y, width, height);
+            sb.Dispose();
         }
 
         /// <summary>
@@ -63,6 +64,7 @@ namespace Testas
 
             g.FillRectangle(sb, x, Y, width, height);
             g.DrawRectangle(Pens.LightGray, x, Y, width, height);
+            sb.Dispose();
         }
 
         internal void RenderAsHover(Graphics g)

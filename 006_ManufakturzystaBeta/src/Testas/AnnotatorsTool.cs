@@ -703,7 +703,7 @@ namespace Testas
                             {
                                 dragSelection.firstToken = AnnotationGrid.tokens[newFromTokenIndex];
                                 dragSelection.lastToken = AnnotationGrid.tokens[newToTokenIndex];
-                                dragSelection.anchorToken = AnnotationGrid.tokens[newFromTokenIndex];
+                                dragSelection.anchorToken = AnnotationGrid.tokens[dragSelection.anchorToken.index + shift];
                             }
                             dragSelection.RenderAsSelected(panelGrid.CreateGraphics());
                         }
@@ -795,7 +795,7 @@ namespace Testas
         {
             // Draws only the rows between the scroll offset and one control height below it. Every
             // row first gets a white fill, since OnPaintBackground draws nothing.
-            Graphics g = panelGrid.CreateGraphics();
+            Graphics g = e.Graphics;
 
             if (rows != null)
             {
@@ -808,14 +808,14 @@ namespace Testas
                 while (row < rows.Count && rows[row].y + rows[row].Height < paintTop) row++;
                 while (row < rows.Count && rows[row].y < paintBottom)
                 {
-                    panelGrid.CreateGraphics().FillRectangle(Brushes.White, rows[row].RectangleF);    
+                    g.FillRectangle(Brushes.White, rows[row].RectangleF);    
                     
-                    for (int j = 0; j < rows[row].annotationRows.Count; j++) rows[row].annotationRows[j].Render(panelGrid.CreateGraphics());
+                    for (int j = 0; j < rows[row].annotationRows.Count; j++) rows[row].annotationRows[j].Render(g);
                     
                     for (AnnotationGridCell cell = rows[row].firstCell; cell != null; cell = cell.nextInRow)
                     {
-                        cell.RenderCell(panelGrid.CreateGraphics());
-                        for (int j = 0; j < cell.annUses.Count; j++) cell.annUses[j].RenderAsUnselected(panelGrid.CreateGraphics());
+                        cell.RenderCell(g);
+                        for (int j = 0; j < cell.annUses.Count; j++) cell.annUses[j].RenderAsUnselected(g);
                     }
 
                     row++;
@@ -825,7 +825,7 @@ namespace Testas
                 lastTop = this.VerticalScroll.Value;
             }
 
-            if (Selected != null) Selected.RenderAsSelected(panelGrid.CreateGraphics());
+            if (Selected != null) Selected.RenderAsSelected(g);
         }
 
         //Metoda sortuje tokeny wzgledem nowych rozmiarów okna
@@ -911,12 +911,16 @@ namespace Testas
                 if (ags.Type == "annotation" && ((AnnotationGridSelectionAnnUse)ags).cell.annUse.annotationUse.Annotation.Name != "Snt")
                 {
                     AnnotationUse annUse = ((AnnotationGridSelectionAnnUse)ags).cell.annUse.annotationUse;
-                    dragSelection = new AnnotationGridSelectionTokens(AnnotationGrid.tokens[annUse.From], AnnotationGrid.tokens[annUse.To], AnnotationGrid.tokens[annUse.From]);
+                    // The anchor is the token under the pointer, so the range moves by the pointer's
+                    // own steps.
+                    int grab = ((AnnotationGridSelectionAnnUse)ags).cell.leftTokenIndex;
+                    while (grab < ((AnnotationGridSelectionAnnUse)ags).cell.rightTokenIndex && AnnotationGrid.tokens[grab].x + AnnotationGrid.tokens[grab].width < e.X) grab++;
+                    dragSelection = new AnnotationGridSelectionTokens(AnnotationGrid.tokens[annUse.From], AnnotationGrid.tokens[annUse.To], AnnotationGrid.tokens[grab]);
                     dragSelection.RenderAsSelected(panelGrid.CreateGraphics());
                     dragAnnotation = (AnnotationGridSelectionAnnUse)ags;
                     this.Cursor = Cursors.SizeWE;
                 }
-                else if (ags.Type == "tokens" && quicAddAnnotation != null)
+                else if (ags.Type == "tokens" && quicAddAnnotation != null && e.Button == MouseButtons.Left)
                 {
                     quicAddSelection = (AnnotationGridSelectionTokens)ags;
                     quicAddSelection.RenderAsHover(panelGrid.CreateGraphics());

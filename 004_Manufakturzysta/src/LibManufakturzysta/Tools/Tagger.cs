@@ -19,7 +19,7 @@ namespace LibManufakturzysta.Tools
         public static extern void _TaggerEnd();
 
         [DllImport("TaKIPI_static.dll", EntryPoint = "?Tag@@YAPADPBD@Z")]
-        public static extern string _Tag(string text);
+        public static extern IntPtr _Tag(string text);
 
         public static void Start()
         {
@@ -42,7 +42,8 @@ namespace LibManufakturzysta.Tools
         public static string Tag(string text)
         {
             System.Environment.CurrentDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Takipi";
-            string ret = _Tag(text);
+            // The tagger keeps its own buffer, so the text is copied without freeing it.
+            string ret = Marshal.PtrToStringAnsi(_Tag(text));
             System.Environment.CurrentDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             return ret;
         }
@@ -63,7 +64,7 @@ namespace LibManufakturzysta.Tools
         {
             string text = File.ReadAllText(fileSource, Encoding.UTF8);
             System.Environment.CurrentDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Takipi";
-            string tagged = _Tag(text);
+            string tagged = Marshal.PtrToStringAnsi(_Tag(text));
             System.Environment.CurrentDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             StreamWriter sw = new StreamWriter(fileDestiny, false, Encoding.UTF8);
             sw.Write(tagged);

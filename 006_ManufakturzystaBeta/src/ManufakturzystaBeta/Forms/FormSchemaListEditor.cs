@@ -80,6 +80,9 @@ namespace ManufakturzystaBeta.Forms {
                 // Clearing the selection first raises SelectedIndexChanged, which disables the
                 // remove button before the item disappears.
                 this.checkedListBoxSchemas.SelectedIndex = -1;
+                // A removed schema is no longer checked either.
+                if (this.checkedSchemas != null)
+                    this.checkedSchemas.Remove((string)this.checkedListBoxSchemas.Items[index]);
                 this.checkedListBoxSchemas.Items.RemoveAt(index);
                 LibManufakturzysta.Tools.MnfProject.CurrentProject.SchemaFileNames.RemoveAt(index);
             }

@@ -22,7 +22,7 @@ namespace ManufakturzystaBeta.Forms
     public static extern void TaggerEnd();
 
     [DllImport( "TaKIPI_static.dll", EntryPoint = "?Tag@@YAPADPBD@Z" )]
-    public static extern string Tag(string text);
+    public static extern IntPtr Tag(string text);
 
     #endregion
 
@@ -41,7 +41,8 @@ namespace ManufakturzystaBeta.Forms
       // The typed text is converted from CP1250 to UTF-8 before it is handed to the native Tag
       // call.
       texttotag = EncodingConverterForPolish.ConvertText( PolishEncoding.CP1250, PolishEncoding.UTF8, texttotag );
-      taggedtext = Tag( texttotag );
+      // The tagger keeps its own buffer, so the text is copied without freeing it.
+      taggedtext = Marshal.PtrToStringAnsi( Tag( texttotag ) );
       RTFString RTFText = new RTFString();
 
       RTFText.Text = taggedtext;
@@ -70,15 +71,17 @@ namespace ManufakturzystaBeta.Forms
       form.SetStatus( "Inicjalizacja taggera..." );
       form.ShowDialog();
 
-      // taggerLoaded is set only by JobFinished, so the form closes itself unless the
-      // initialisation job reported finishing.
+      // taggerLoaded is set only by JobFinished, and only when the tagger started, so the form
+      // closes itself unless the initialisation succeeded.
       if( !taggerLoaded ) this.Close();
     }
 
     private void form_JobFinished( ThreadForm threadForm )
     {
-      taggerLoaded = true;
+      taggerLoaded = !taggerFailed;
     }
+
+    private bool taggerFailed = false;
 
     private void job_TaskStart()
     {
@@ -90,6 +93,7 @@ namespace ManufakturzystaBeta.Forms
       }
       catch
       {
+        taggerFailed = true;
         MessageBox.Show( "Wystąpił nieznany problem z tagowaniem" );
       }
       finally

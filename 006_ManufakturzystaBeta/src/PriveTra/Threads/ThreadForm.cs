@@ -38,7 +38,7 @@ namespace PriveTra.Threads
 
         private void NotifyChange(string status)
         {
-            commands.Enqueue("STATUS##" + status);
+            lock (commands) commands.Enqueue("STATUS##" + status);
         }
         
         /// <summary>
@@ -50,7 +50,8 @@ namespace PriveTra.Threads
         {
                 while(commands.Count > 0)
                 {
-                    string command = commands.Dequeue();
+                    string command;
+                    lock (commands) command = commands.Dequeue();
                     // The limit of 2 keeps any "##" inside the status text in the argument. A
                     // STATUS entry with no "##" would make cmd[1] throw.
                     string[] cmd = command.Split(new string[] { "##" }, 2, StringSplitOptions.None);
@@ -60,6 +61,12 @@ namespace PriveTra.Threads
                         case "STATUS":
                             labelStatus.Text = cmd[1];
                             break;
+                        case "ERROR":
+                            // The action's failure is shown before the form closes.
+                            Stop();
+                            MessageBox.Show(cmd[1], Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            Close();
+                            return;
                         case "FINISH":
                             // Closing does not stop the loop, so commands already waiting are
                             // still handled.
@@ -78,18 +85,22 @@ namespace PriveTra.Threads
         {
             ThreadStart threadStart = new ThreadStart(ThreadRun);
             Thread thread = new Thread(threadStart);
-            // The UI thread takes the lock on the queue and never releases it. Neither the worker
-            // nor the timer uses Monitor on the queue, so the lock does not order their access.
-            Monitor.Enter(commands);
+            // The worker and the timer each lock the queue for a single enqueue or dequeue.
             thread.Start();
         }
 
         private void ThreadRun()
         {
-            this.Action();
-            // Added only after Action returns. If Action throws, "FINISH" is never queued and the
-            // form stays open.
-            commands.Enqueue("FINISH");
+            try
+            {
+                this.Action();
+            }
+            catch (Exception e)
+            {
+                // An exception would end the process from this thread, so the form shows it.
+                lock (commands) commands.Enqueue("ERROR##" + e.Message);
+            }
+            lock (commands) commands.Enqueue("FINISH");
         }
 
         /// <summary>

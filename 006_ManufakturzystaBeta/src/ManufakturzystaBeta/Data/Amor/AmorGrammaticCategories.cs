@@ -100,28 +100,34 @@ namespace ManufakturzystaBeta.Data.Amor
 
         /// <summary>
         /// Gender is checked first because it may hold several bits at once, and these are joined
-        /// as "m1|fem". Every other input must be exactly one bit to match a case. Combined or
-        /// unknown bits fall through to "none".
+        /// as "m1|fem". Other values are named bit by bit and joined the same way; an unknown bit
+        /// gives "none".
         /// </summary>
         public static string ToString(ulong bits)
         {
             if ((bits & gcm_gender) != 0)
             {
                 List<string> results = new List<string>();
-                // gc_mn1 lies inside gcm_gender but gets no name here, so a value with only mn1
-                // set joins to an empty string.
                 if ((bits & gc_m1) != 0) results.Add("m1");
                 if ((bits & gc_m2) != 0) results.Add("m2");
                 if ((bits & gc_m3) != 0) results.Add("m3");
                 if ((bits & gc_fem) != 0) results.Add("fem");
                 if ((bits & gc_neut) != 0) results.Add("neut");
                 if ((bits & gc_masc) != 0) results.Add("masc");
+                if ((bits & gc_mn1) != 0) results.Add("mn1");
                 if ((bits & gc_gender) != 0) results.Add("gender");
                 return String.Join("|", results.ToArray());
             }
 
-            // The switch compares the whole value, so case and number set together, such as nom|sg
-            // = 5, come out as "none".
+            // Several bits are named one by one and joined the same way, so nom and acc give
+            // "nom|acc". The switch then names a single bit.
+            if ((bits & (bits - 1)) != 0)
+            {
+                List<string> names = new List<string>();
+                for (ulong bit = 1; bit != 0 && bit <= bits; bit <<= 1)
+                    if ((bits & bit) != 0) names.Add(ToString(bit));
+                return String.Join("|", names.ToArray());
+            }
             switch(bits)
             {
                 case gc_nom:
@@ -263,6 +269,8 @@ namespace ManufakturzystaBeta.Data.Amor
                     return gc_neut;
                 case "gender":
                     return gc_gender;
+                case "masc":
+                    return gc_masc;
                 case "mn1":
                     return gc_mn1;
                 case "1":

@@ -32,7 +32,7 @@ namespace ManufakturzystaBeta.Data.Amor
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return KlasaFleksyjna.GetHashCode() ^ KategoriaGramatyczna.GetHashCode();
         }
 
 

@@ -108,21 +108,20 @@ namespace ManufakturzystaBeta.Data.Joskipi
                 // które będzie przekazywało informacje do itemuStandardOutputMessage. Bez tego okno aplikacji nie reaguje
                 p.BeginOutputReadLine();
             }
-            // Blocks until the process exits, so the output callbacks from BeginOutputReadLine
-            // have run before errors and result files are read.
-            p.WaitForExit(); // czeka do czasu zakończenia procedury (ważne gdy jest włączony itemuStandardOutputReadLine)
-
             // Output errors
             Errors.Clear();
             string error;
-            // Standard error is read only after the exit wait, so a process that fills the stderr
-            // pipe buffer could stall before exiting. ReadToEnd drains the stream in one pass, so
-            // Errors normally gets one entry holding all the text.
+            // Standard error is drained while the process runs, so it never stalls on a full pipe.
+            // ReadToEnd drains the stream in one pass, so Errors normally gets one entry holding
+            // all the text.
             while (!p.StandardError.EndOfStream)
             {
                 error = p.StandardError.ReadToEnd();
                 Errors.Add(error);
             }
+            // Blocks until the process exits, so the output callbacks from BeginOutputReadLine
+            // have run before the result files are read.
+            p.WaitForExit(); // czeka do czasu zakończenia procedury (ważne gdy jest włączony itemuStandardOutputReadLine)
 
             // Get info-file
             string infoFile = Path.Combine(outTempDir, expression.name + "_info.txt");
