@@ -913,8 +913,9 @@ namespace Testas
                     AnnotationUse annUse = ((AnnotationGridSelectionAnnUse)ags).cell.annUse.annotationUse;
                     // The anchor is the token under the pointer, so the range moves by the pointer's
                     // own steps.
-                    int grab = ((AnnotationGridSelectionAnnUse)ags).cell.leftTokenIndex;
-                    while (grab < ((AnnotationGridSelectionAnnUse)ags).cell.rightTokenIndex && AnnotationGrid.tokens[grab].x + AnnotationGrid.tokens[grab].width < e.X) grab++;
+                    AnnotationGridAnnUsePart part = ((AnnotationGridSelectionAnnUse)ags).cell;
+                    int grab = part.leftTokenIndex;
+                    while (grab < part.rightTokenIndex && AnnotationGrid.tokens[grab].x + AnnotationGrid.tokens[grab].width < e.X) grab++;
                     dragSelection = new AnnotationGridSelectionTokens(AnnotationGrid.tokens[annUse.From], AnnotationGrid.tokens[annUse.To], AnnotationGrid.tokens[grab]);
                     dragSelection.RenderAsSelected(panelGrid.CreateGraphics());
                     dragAnnotation = (AnnotationGridSelectionAnnUse)ags;
